@@ -1,0 +1,11 @@
+using UnityEngine;
+public class OnlineManager : MonoBehaviour 
+{
+	void Start () 
+	{
+	}
+	
+	void Update () 
+	{
+	}
+}

@@ -54,7 +54,7 @@ public class AiScript : CharacterScript
 		}
 
 		// Outside a live match the bot stays disabled. It is never registered or spawned.
-		if (GlobalVals.currentGameState != GameState.InGame) {
+		if (GlobalVals.currentGameState != GameState.GAME_PLAYING) {
 			enabled = false; return;
 		}
 		if (my_Ability == Abilities.KingOfCards) {
@@ -294,7 +294,7 @@ public class AiScript : CharacterScript
         // Runs until death or game over. OnGameOver stops it by name.
         while (myHealth > 0 && !MatchOver)
         {
-            if (my_Ability == Abilities.Gunslinger && currentWeapon.Type == PoolType.Pistol)
+            if (my_Ability == Abilities.Gunslinger && currentWeapon.Type == WeaponType.Pistol)
             {
                 // A Gunslinger holding a pistol moves at 1.5x base speed instead of 0.5x. For
                 // example, base 4 with bonus 2 gives 7 versus 3.
@@ -383,7 +383,7 @@ public class AiScript : CharacterScript
             }
         }
         yield return null;
-        GotoBestOffensivePos(true);
+        if (currentTarget != null) StartCoroutine(GotoBestOffensivePos(true));
         // Sight is reset so the new target starts from 0 rather than the old negative value.
         CanSeeTarget = 0;
     }
@@ -448,7 +448,7 @@ public class AiScript : CharacterScript
     IEnumerator customUpdate()
     {
         yield return new WaitForEndOfFrame();
-        while (GlobalVals.currentGameState != GameState.InGame) { yield return null; }
+        while (GlobalVals.currentGameState != GameState.GAME_PLAYING) { yield return null; }
 
         // Start Coroutines & Start Movement
         StartCoroutine("weaponUpdate");

@@ -6,6 +6,7 @@ using System.IO;
 public class FakeMultiplayer : MonoBehaviour {
 
 	public static FakeMultiplayer instance;
+	public string CheckUri = "http://google.com";
 	
 	public string GetHtmlFromUri(string resource)
 	{
@@ -61,7 +62,7 @@ public class FakeMultiplayer : MonoBehaviour {
 	{
 		while(true)
 		{
-			string HtmlText = GetHtmlFromUri("http://google.com");
+			string HtmlText = GetHtmlFromUri(CheckUri);
 			
 			if ( HtmlText =="")
 			{

@@ -22,7 +22,7 @@ public class MouseLook : MonoBehaviour
     void Update()
 	{
 		// Input is frozen during GAMEOVER without disabling the component.
-		if (GlobalVals.currentGameState == GameState.GAMEOVER) 
+		if (GlobalVals.currentGameState == GameState.GAME_ENDING) 
 		{
 			return;
 		}

@@ -1,0 +1,10 @@
+public enum Abilities
+{
+	None,
+	KingOfCards,
+	Gunslinger,
+	MrHeali,
+	Leech,
+	Jack,
+	Engineer
+}

@@ -1,0 +1,6 @@
+public enum BotState
+{
+	Hunting,
+	Retreating,
+	Preparing
+}

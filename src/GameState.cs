@@ -1,0 +1,8 @@
+public enum GameState
+{
+	GAME_RESTARTING,
+	GAME_PLAYING,
+	GAME_PAUSED,
+	GAME_ENDING,
+	MENU_CUSTOM
+}

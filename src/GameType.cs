@@ -1,0 +1,6 @@
+public enum GameType
+{
+	QUICK_PLAY,
+	DeathMatch,
+	Monsters
+}

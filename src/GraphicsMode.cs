@@ -1,0 +1,5 @@
+public enum GraphicsMode
+{
+	QUALITY,
+	PERFORMANCE
+}

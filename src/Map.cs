@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Map
+{
+	public string Name;
+	public string Scene;
+	public int Cost;
+}

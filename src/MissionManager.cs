@@ -1,0 +1,5 @@
+public static class MissionManager
+{
+	public static object currentMission;
+	public static bool CompletedSuccessfully;
+}

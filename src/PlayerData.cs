@@ -1,0 +1,7 @@
+[System.Serializable]
+public class PlayerData
+{
+	public int Coins;
+	public bool[] UnlockedMaps = new bool[] { true };
+	public int StartWeapon = 1;
+}

@@ -1,0 +1,7 @@
+public enum WeaponType
+{
+	Fist,
+	Pistol,
+	Magnum,
+	Club
+}

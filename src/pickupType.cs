@@ -1,0 +1,6 @@
+public enum pickupType
+{
+	Health,
+	Weapon,
+	Coins
+}

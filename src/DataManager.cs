@@ -43,6 +43,8 @@ public class DataManager : MonoBehaviour
 	{
 		CurrentPlayerData = new PlayerData();
 		ModeManager.customGameMode = new GameMode();
+		// The custom match is a deathmatch: it ends on the winner screen and its roster button.
+		ModeManager.customGameMode.type = GameType.DeathMatch;
 		if(!File.Exists(FilePath)) return;
 
 		using (FileStream stream = File.OpenRead(FilePath))

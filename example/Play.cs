@@ -1,0 +1,193 @@
+// The user's side of the example: each word is a click, a key or some seconds of play, after which
+// it prints what the screen shows (the scene, the page or game state, and the texts that changed).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+
+public class Play
+{
+	readonly TextWriter output;
+	readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+	string lastHeader, lastFighters;
+	int lastCoins = -1, lastAds, lastExceptions;
+
+	public Play(TextWriter output) { this.output = output; }
+
+	public void Run(params string[] words)
+	{
+		for (int i = 0; i < words.Length; i++)
+		{
+			string word = words[i];
+			string arg = i + 1 < words.Length ? words[i + 1] : "0";
+			output.WriteLine("> " + word + (Takes(word) ? " " + arg : ""));
+			if (Takes(word)) i++;
+			Do(word, arg);
+			Show();
+		}
+	}
+
+	static bool Takes(string word)
+	{
+		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon" }.Contains(word);
+	}
+
+	static int N(string arg) { return int.Parse(arg); }
+
+	void Do(string word, string arg)
+	{
+		switch (word)
+		{
+			case "custom": menuMain.self.MainToCustom(); break;
+			case "difficulty": customMenu.self.SetDifficulty(N(arg)); break;
+			case "remove": customMenu.self.RemoveCombatant(Seat(N(arg))); break;
+			case "edit": customMenu.self.EditCombatant(Seat(N(arg))); break;
+			case "pick": menuMain.self.roster.PickCombatant(N(arg)); break;
+			case "ok":
+				if (customMenu.self.obj_Okay.activeInHierarchy) menuMain.self.CustomToMapSelection();
+				else output.WriteLine("  (no OK button on this screen)");
+				break;
+			case "map": UnityEngine.Object.FindObjectOfType<mapMenu>().SetMap(N(arg)); Engine.RunSeconds(2); break;
+			case "replay": UnityEngine.Object.FindObjectOfType<mapMenu>().ToggleReplay(); break;
+			case "shop": menuMain.self.Goto_Shop(); break;
+			case "back":
+				if (menuMain.self.menPage_Shop.activeSelf) menuMain.self.CustomToMapSelection();
+				else Press(KeyCode.Escape);
+				break;
+			case "online":
+				FakeMultiplayer.instance.CheckUri = arg;
+				FakeMultiplayer.instance.StartCoroutine("init");
+				Engine.RunSeconds(0.5f);
+				break;
+			case "cancel": FakeMultiplayer.instance.Cancel(); break;
+			case "fight": Fight(float.Parse(arg)); break;
+			case "idle": Idle(float.Parse(arg)); break;
+			case "weapon": Press(KeyCode.Alpha0 + N(arg)); break;
+			case "pause": Press(KeyCode.Escape); break;
+			case "resume": GameManager.self.OnPauseCancelled(); break;
+			case "roster":
+				if (GameManager.self != null && GameManager.self.UIOBJ_GotoRoster.activeInHierarchy)
+				{
+					GameManager.self.Goto_RosterMenu();
+					Engine.RunSeconds(2);
+				}
+				else output.WriteLine("  (no roster button on this screen)");
+				break;
+			default: output.WriteLine("  (unknown word)"); break;
+		}
+		Engine.RunFrames(2);
+	}
+
+	static rosterButton Seat(int id)
+	{
+		return UnityEngine.Object.FindObjectsOfType<rosterButton>().First(b => b.ID == id);
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.Press(key);
+		Engine.RunFrames(1);
+		Input.Release(key);
+	}
+
+	/// <summary>Runs the seconds, showing the screen each second.</summary>
+	void Idle(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1)
+		{
+			Engine.RunSeconds(Math.Min(1, seconds - t));
+			Show();
+		}
+	}
+
+	/// <summary>The user keeps the crosshair on the nearest opponent and holds the fire key.</summary>
+	void Fight(float seconds)
+	{
+		int frames = (int)Math.Ceiling(seconds / Engine.Step);
+		for (int f = 0; f < frames; f++)
+		{
+			GameManager gm = GameManager.self;
+			CharacterScript me = gm != null ? gm.LocalPlayer : null;
+			CharacterScript target = me == null || GlobalVals.currentGameState != GameState.GAME_PLAYING ? null : gm.AllPlayers
+				.Where(c => c != null && c != me && c.myHealth > 0 && c.myCollider != null && c.myCollider.enabled)
+				.OrderBy(c => Vector3.Distance(c.myTrans.position, me.myTrans.position)).FirstOrDefault();
+			if (target != null)
+			{
+				Vector3 to = target.myTrans.position - me.myTrans.position;
+				to.y = 0;
+				if (to.sqrMagnitude > 0) me.myTrans.rotation = Quaternion.LookRotation(to);
+				Input.mousePosition = ScreenPointOf(gm.TOUCHbuttons, touchButtons.KEYS.Shot_pri);
+				Input.SetMouseButton(0, true);
+			}
+			else Input.SetMouseButton(0, false);
+			Engine.Frame(Engine.Step);
+			if (f % (int)(1 / Engine.Step) == 0) Show();
+		}
+		Input.SetMouseButton(0, false);
+		Engine.RunFrames(1);
+	}
+
+	/// <summary>Where a touch key lies on the screen, seen through the orthographic GUI camera.</summary>
+	static Vector3 ScreenPointOf(touchButtons buttons, touchButtons.KEYS key)
+	{
+		Camera cam = buttons.GUIcamera;
+		Vector3 local = buttons.Buttons[(int)key].transform.localPosition;
+		float aspect = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
+		return new Vector3((local.x / (cam.orthographicSize * aspect) + 1) / 2 * UnityEngine.Screen.width,
+			(local.y / cam.orthographicSize + 1) / 2 * UnityEngine.Screen.height, 0);
+	}
+
+	/// <summary>Prints what changed on the screen since it was last shown.</summary>
+	public void Show()
+	{
+		string header = "[" + Application.loadedLevelName + "] " + (Application.loadedLevel == 0
+			? string.Join(" ", Engine.Live.Where(g => g.name.StartsWith("menPage_") && g.activeInHierarchy).Select(g => g.name.Substring(8)))
+			: GlobalVals.currentGameState.ToString());
+		if (header != lastHeader)
+		{
+			output.WriteLine(string.Format("{0,7:0.0}s {1}", Time.time, header));
+			if (lastHeader == null || !header.StartsWith(lastHeader.Substring(0, lastHeader.IndexOf(']') + 1))) shown.Clear();
+			lastHeader = header;
+		}
+		foreach (Text text in Engine.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Text>()))
+		{
+			string key = text.name;
+			for (Transform t = text.transform.parent; t != null && t.parent != null; t = t.parent) key = t.name + "/" + key;
+			if (shown.TryGetValue(key, out string was) && was == text.text) continue;
+			shown[key] = text.text;
+			output.WriteLine("    " + key + ": " + text.text);
+		}
+		if (GameManager.self != null && GlobalVals.currentGameState != GameState.GAME_RESTARTING)
+		{
+			string fighters = string.Join(" | ", GameManager.self.AllPlayers.Where(c => c != null).Select(Describe));
+			if (fighters != lastFighters && fighters.Length > 0) output.WriteLine("    fighters: " + fighters);
+			lastFighters = fighters;
+		}
+		if (DataManager.CurrentPlayerData != null && DataManager.CurrentPlayerData.Coins != lastCoins)
+		{
+			lastCoins = DataManager.CurrentPlayerData.Coins;
+			output.WriteLine("    saved coins: " + lastCoins);
+		}
+		if (Advertisement.shownCount != lastAds)
+		{
+			lastAds = Advertisement.shownCount;
+			output.WriteLine("    ad: an interstitial was shown");
+		}
+		if (Engine.ExceptionCount != lastExceptions)
+		{
+			lastExceptions = Engine.ExceptionCount;
+			output.WriteLine("    (" + lastExceptions + " script exceptions so far; the first: "
+				+ Engine.Logs.First(l => l.StartsWith("Exception")).Split((char)10)[0] + ")");
+		}
+	}
+
+	static string Describe(CharacterScript c)
+	{
+		string name = c.isBOT ? c.myName : "YOU";
+		string weapon = c.currentWeapon != null ? " " + c.currentWeapon.Type + ":" + c.currentWeapon.ammoClip : "";
+		return name + " " + (c.myHealth > 0 ? (int)c.myHealth + "hp" : "dead") + " " + c.myKills + "k" + weapon;
+	}
+}

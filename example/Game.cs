@@ -22,6 +22,7 @@ public static class Game
 		Engine.Reset();
 		FreshStatics();
 		Engine.Echo = false;
+		UnityEngine.Random.InitState(1);
 		Application.persistentDataPath = dataFolder;
 		Application.isEditor = true;
 		Layers.LayerNames[PlayerLayer] = "Player";

@@ -23,6 +23,12 @@ static class Scene
 		return play;
 	}
 
+	/// <summary>Runs frames until the condition holds (ten seconds at most).</summary>
+	public static void Until(Func<bool> condition)
+	{
+		for (int i = 0; i < 500 && !condition(); i++) Engine.RunFrames(1);
+	}
+
 	public static AiScript Bot(Abilities ability)
 	{
 		return GameManager.self.AllBOTS.First(b => b.my_Ability == ability);

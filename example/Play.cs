@@ -41,20 +41,23 @@ public class Play
 	{
 		switch (word)
 		{
-			case "custom": menuMain.self.MainToCustom(); break;
-			case "difficulty": customMenu.self.SetDifficulty(N(arg)); break;
-			case "remove": customMenu.self.RemoveCombatant(Seat(N(arg))); break;
-			case "edit": customMenu.self.EditCombatant(Seat(N(arg))); break;
-			case "pick": menuMain.self.roster.PickCombatant(N(arg)); break;
+			case "custom": if (Page("Main")) menuMain.self.MainToCustom(); break;
+			case "difficulty": if (Page("CustomMatch")) customMenu.self.SetDifficulty(N(arg)); break;
+			case "remove": if (Page("CustomMatch")) customMenu.self.RemoveCombatant(Seat(N(arg))); break;
+			case "edit": if (Page("CustomMatch")) customMenu.self.EditCombatant(Seat(N(arg))); break;
+			case "pick": if (Page("CharSelect")) menuMain.self.roster.PickCombatant(N(arg)); break;
 			case "ok":
-				if (customMenu.self.obj_Okay.activeInHierarchy) menuMain.self.CustomToMapSelection();
+				if (Page("CustomMatch") && customMenu.self.obj_Okay.activeInHierarchy) menuMain.self.CustomToMapSelection();
 				else output.WriteLine("  (no OK button on this screen)");
 				break;
-			case "map": UnityEngine.Object.FindObjectOfType<mapMenu>().SetMap(N(arg)); Engine.RunSeconds(2); break;
-			case "replay": UnityEngine.Object.FindObjectOfType<mapMenu>().ToggleReplay(); break;
-			case "shop": menuMain.self.Goto_Shop(); break;
+			case "map":
+				if (Page("MapSelection")) UnityEngine.Object.FindObjectOfType<mapMenu>().SetMap(N(arg));
+				Engine.RunSeconds(2);
+				break;
+			case "replay": if (Page("MapSelection")) UnityEngine.Object.FindObjectOfType<mapMenu>().ToggleReplay(); break;
+			case "shop": if (Application.loadedLevel == 0) menuMain.self.Goto_Shop(); break;
 			case "back":
-				if (menuMain.self.menPage_Shop.activeSelf) menuMain.self.CustomToMapSelection();
+				if (Application.loadedLevel == 0 && menuMain.self.menPage_Shop.activeSelf) menuMain.self.CustomToMapSelection();
 				else Press(KeyCode.Escape);
 				break;
 			case "online":
@@ -79,6 +82,15 @@ public class Play
 			default: output.WriteLine("  (unknown word)"); break;
 		}
 		Engine.RunFrames(2);
+	}
+
+	/// <summary>Whether that menu page is on the screen, so that its buttons can be clicked.</summary>
+	bool Page(string name)
+	{
+		GameObject page = Application.loadedLevel == 0 ? Engine.Live.FirstOrDefault(g => g.name == "menPage_" + name) : null;
+		if (page != null && page.activeInHierarchy) return true;
+		output.WriteLine("  (not on this screen)");
+		return false;
 	}
 
 	static rosterButton Seat(int id)
@@ -146,20 +158,29 @@ public class Play
 		string header = "[" + Application.loadedLevelName + "] " + (Application.loadedLevel == 0
 			? string.Join(" ", Engine.Live.Where(g => g.name.StartsWith("menPage_") && g.activeInHierarchy).Select(g => g.name.Substring(8)))
 			: GlobalVals.currentGameState.ToString());
-		if (header != lastHeader)
+		bool sameScreen = header == lastHeader;
+		if (!sameScreen)
 		{
 			output.WriteLine(string.Format("{0,7:0.0}s {1}", Time.time, header));
-			if (lastHeader == null || !header.StartsWith(lastHeader.Substring(0, lastHeader.IndexOf(']') + 1))) shown.Clear();
 			lastHeader = header;
 		}
+		Dictionary<string, string> now = new Dictionary<string, string>();
 		foreach (Text text in Engine.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Text>()))
 		{
 			string key = text.name;
 			for (Transform t = text.transform.parent; t != null && t.parent != null; t = t.parent) key = t.name + "/" + key;
-			if (shown.TryGetValue(key, out string was) && was == text.text) continue;
-			shown[key] = text.text;
-			output.WriteLine("    " + key + ": " + text.text);
+			if (text.text != "") now[key] = text.text;
 		}
+		if (customMenu.self != null && customMenu.self.isActiveAndEnabled)
+			now["seats"] = string.Join(" | ", Enumerable.Range(0, 4).Select(i => Seat(i).image.sprite.name));
+		if (ModeManager.currentGameMode != null)
+			now["mode"] = ModeManager.currentGameMode.type + ", difficulty " + ModeManager.currentGameMode.Difficulty + ", " + ModeManager.currentGameMode.ConditionMessage;
+		foreach (KeyValuePair<string, string> entry in now)
+			if (!shown.TryGetValue(entry.Key, out string was) || was != entry.Value) output.WriteLine("    " + entry.Key + ": " + entry.Value);
+		if (sameScreen)
+			foreach (string key in shown.Keys.Except(now.Keys)) output.WriteLine("    " + key + ": (hidden)");
+		shown.Clear();
+		foreach (KeyValuePair<string, string> entry in now) shown[entry.Key] = entry.Value;
 		if (GameManager.self != null && GlobalVals.currentGameState != GameState.GAME_RESTARTING)
 		{
 			string fighters = string.Join(" | ", GameManager.self.AllPlayers.Where(c => c != null).Select(Describe));

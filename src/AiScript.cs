@@ -457,7 +457,7 @@ public class AiScript : CharacterScript
         float Horizontal = 0;
         float Vertical = 0;
         // The weapon and objective loops, and this first pickup search, start only once the match
-        // is InGame. This also applies after each respawn.
+        // is GAME_PLAYING. This also applies after each respawn.
         currentDestination = Grab_Objective(pickupType.Weapon);
 
         while (myHealth > 0 && !MatchOver)

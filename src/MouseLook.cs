@@ -21,7 +21,7 @@ public class MouseLook : MonoBehaviour
 
     void Update()
 	{
-		// Input is frozen during GAMEOVER without disabling the component.
+		// Input is frozen during GAME_ENDING without disabling the component.
 		if (GlobalVals.currentGameState == GameState.GAME_ENDING) 
 		{
 			return;

@@ -49,6 +49,8 @@ namespace UnityEngine
 			Input.Reset();
 			Physics.Reset();
 			HeldState.Reset();
+			Advertisements.Advertisement.Reset();
+			PhotonNetwork.Reset();
 			Layers.LayerNames = Layers.Defaults();
 		}
 

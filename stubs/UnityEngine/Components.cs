@@ -49,8 +49,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;
-		public int playCount;
-		public void Play(bool withChildren = true) { isPlaying = true; playCount++; }
+		public void Play(bool withChildren = true) { isPlaying = true; }
 		public void Stop(bool withChildren = true) { isPlaying = false; }
 	}
 
@@ -84,19 +83,15 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip, lastPlayed;
+		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop, isPlaying;
-		public int playCount;
-		// Host side: clips played with PlayClipAtPoint.
-		public static int playedAtPoint;
-		public static AudioClip lastPlayedAtPoint;
 
-		public void Play() { isPlaying = true; playCount++; lastPlayed = clip; }
+		public void Play() { isPlaying = true; }
 		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { playCount++; lastPlayed = oneShot; }
-		public static void PlayClipAtPoint(AudioClip audioClip, Vector3 position, float volume = 1f) { playedAtPoint++; lastPlayedAtPoint = audioClip; }
+		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
+		public static void PlayClipAtPoint(AudioClip audioClip, Vector3 position, float volume = 1f) { }
 	}
 
 	public class AudioListener : Behaviour
@@ -116,7 +111,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetBool(string name, bool value) { parameters[name] = value ? 1f : 0f; }
 		public float GetFloat(string name) { float v; parameters.TryGetValue(name, out v); return v; }
-		public bool GetBool(string name) { return GetFloat(name) != 0f; }
 
 		protected internal override void OnCloned(Component original, Func<Object, Object> remap)
 		{
@@ -170,7 +164,6 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true;
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }
@@ -184,12 +177,10 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1280, height = 720;
-		public static bool fullScreen;
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 
@@ -208,12 +199,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		static T Get<T>(string key, T defaultValue) { object v; return values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void Save() { }
 		public static void DeleteAll() { values.Clear(); }
 	}
@@ -231,8 +217,6 @@ namespace UnityEngine
 	{
 		internal static void Reset()
 		{
-			AudioSource.playedAtPoint = 0;
-			AudioSource.lastPlayedAtPoint = null;
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
 			Cursor.lockState = CursorLockMode.None;

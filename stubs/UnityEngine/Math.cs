@@ -69,7 +69,6 @@ namespace UnityEngine
 			if (den < 1e-15f) return 0;
 			return MathF.Acos(Mathf.Clamp(Dot(from, to) / den, -1, 1)) * Mathf.Rad2Deg;
 		}
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -197,8 +196,6 @@ namespace UnityEngine
 		public static Color red => new Color(1, 0, 0, 1);
 		public static Color green => new Color(0, 1, 0, 1);
 		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -252,26 +249,18 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
 		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);
 		public static float Tan(float f) => MathF.Tan(f);
 		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 		public static float Sqrt(float f) => MathF.Sqrt(f);
-		public static float Pow(float f, float p) => MathF.Pow(f, p);
 		public static float Floor(float f) => MathF.Floor(f);
 		public static float Ceil(float f) => MathF.Ceiling(f);
 		public static float Round(float f) => MathF.Round(f);
-		public static int FloorToInt(float f) => (int)MathF.Floor(f);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-		public static int RoundToInt(float f) => (int)MathF.Round(f);
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
-		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-		public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return to * t + from * (1 - t); }
-		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360); return d > 180 ? d - 360 : d; }
 	}
 
 	public static class Random
@@ -279,14 +268,11 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 		// Re-seeds the one generator every call below uses.
 		public static void InitState(int seed) { rng = new System.Random(seed); }
-		public static int seed { set { InitState(value); } }
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (max - min) * value;
 		// max exclusive, as Unity's int overload.
 		public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min == max ? min : min - rng.Next(0, min - max);
 		public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
-		public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; } }
-		public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
 	}
 
 	[Serializable]
@@ -314,7 +300,6 @@ namespace UnityEngine
 			float s = t1 != t0 ? (v1 - v0) / (t1 - t0) : 0;
 			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
 		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0, 0, 0), new Keyframe(t1, v1, 0, 0));
 		public int AddKey(Keyframe k)
 		{
 			int i = 0;
@@ -371,11 +356,5 @@ namespace UnityEngine
 			return -1;
 		}
 		public static string LayerToName(int layer) => layer >= 0 && layer < Layers.LayerNames.Length ? Layers.LayerNames[layer] ?? "" : "";
-		public static int GetMask(params string[] names)
-		{
-			int m = 0;
-			foreach (string s in names) { int l = NameToLayer(s); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 }

@@ -5,9 +5,8 @@ namespace UnityEngine
 {
 	public class NavMeshAgent : MonoBehaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance;
+		public float speed = 3.5f;
 		public bool updateRotation = true;
-		public Vector3 velocity;
 		// The destination, in public fields so clones keep it.
 		public Vector3 destinationPoint;
 		public bool destinationSet;
@@ -20,7 +19,6 @@ namespace UnityEngine
 		}
 
 		public float remainingDistance { get { return destinationSet ? Vector3.Distance(transform.position, destinationPoint) : 0f; } }
-		public bool hasPath { get { return destinationSet && remainingDistance > stoppingDistance; } }
 
 		public bool SetDestination(Vector3 target)
 		{
@@ -28,24 +26,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			destinationSet = false;
-			velocity = Vector3.zero;
-			return true;
-		}
-
 		void Update()
 		{
-			velocity = Vector3.zero;
 			if (!destinationSet) return;
 			Vector3 from = transform.position;
-			float step = Math.Min(speed * Time.deltaTime, Vector3.Distance(from, destinationPoint) - stoppingDistance);
+			float step = Math.Min(speed * Time.deltaTime, Vector3.Distance(from, destinationPoint));
 			if (step <= 0f) return;
 			Vector3 to = Vector3.MoveTowards(from, destinationPoint, step);
 			transform.position = to;
-			velocity = (to - from) * (1f / Time.deltaTime);
 			Vector3 flat = new Vector3(to.x - from.x, 0f, to.z - from.z);
 			if (updateRotation && flat.magnitude > 1e-5f) transform.rotation = Quaternion.LookRotation(flat);
 		}

@@ -45,15 +45,14 @@ namespace UnityEngine
 	// Holds its state; nothing integrates the velocity.
 	public class Rigidbody : Component
 	{
-		public bool isKinematic, useGravity = true, freezeRotation;
-		public float mass = 1f;
+		public bool isKinematic, freezeRotation;
 		public Vector3 velocity;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			velocity = velocity + (mode == ForceMode.VelocityChange || mode == ForceMode.Acceleration ? force : force * (1f / mass));
+			velocity = velocity + force;
 		}
 	}
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class Game
 {
-	public const int PlayerLayer = 8, AILayer = 9, ItemLayer = 10, UILayer = 5, NoRaysLayer = 2;
+	public const int PlayerLayer = 8, AILayer = 9, ItemLayer = 10, AimLayer = 11, UILayer = 5, NoRaysLayer = 2;
 	public static Map[] Maps;
 	public static GameObject[] Fighters;
 	public static string CheckUri = "http://127.0.0.1:8642/";
@@ -25,9 +25,12 @@ public static class Game
 		UnityEngine.Random.InitState(1);
 		Application.persistentDataPath = dataFolder;
 		Application.isEditor = true;
+		Application.isMobilePlatform = false;
+		Application.platform = RuntimePlatform.LinuxPlayer;
 		Layers.LayerNames[PlayerLayer] = "Player";
 		Layers.LayerNames[AILayer] = "AI";
 		Layers.LayerNames[ItemLayer] = "Items";
+		Layers.LayerNames[AimLayer] = "AimAssist";
 		Maps = new[]
 		{
 			new Map { Name = "Warehouse", Scene = "Warehouse", Cost = 0 },
@@ -97,7 +100,16 @@ public static class Game
 	static void BuildPrefabs()
 	{
 		impact = Engine.Prefab("Impact", null);
-		aimHelper = Engine.Prefab("AimAssistHelper", null);
+		// The aim assist's zone around a bot: only the aim assist's cast sees its layer, and the hit
+		// reports the helper's body, which is on the AI layer.
+		aimHelper = Engine.Prefab("AimAssistHelper", go =>
+		{
+			go.layer = AILayer;
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			GameObject zone = Obj("Zone", go.transform);
+			zone.layer = AimLayer;
+			zone.AddComponent<SphereCollider>().radius = 1.5f;
+		});
 		loadingSign = Engine.Prefab("LoadingSign", go => Label("Loading", go.transform, "LOADING..."));
 		projectile = Engine.Prefab("Projectile", go =>
 		{
@@ -470,6 +482,7 @@ public static class Game
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+		cam.AddComponent<AimController>().AimAssistCollisionMask = 1 << AimLayer;
 		player.CamTrans = player.BulletOrigin = cam.transform;
 		player.AllWeapons = new WeaponScript[4];
 		for (int i = 0; i < 4; i++) player.AllWeapons[i] = Weapon(cam.transform, (WeaponType)i, true);

@@ -12,7 +12,7 @@ public class Play
 {
 	readonly TextWriter output;
 	readonly Dictionary<string, string> shown = new Dictionary<string, string>();
-	string lastHeader, lastFighters;
+	string lastHeader, lastFighters, lastHud;
 	int lastCoins = -1, lastAds, lastExceptions;
 
 	public Play(TextWriter output) { this.output = output; }
@@ -32,7 +32,7 @@ public class Play
 
 	static bool Takes(string word)
 	{
-		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon" }.Contains(word);
+		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon", "stick", "look" }.Contains(word);
 	}
 
 	static int N(string arg) { return int.Parse(arg); }
@@ -70,6 +70,42 @@ public class Play
 			case "idle": Idle(float.Parse(arg)); break;
 			case "weapon": Press(KeyCode.Alpha0 + N(arg)); break;
 			case "pause": Press(KeyCode.Escape); break;
+			case "phone":
+				if (Application.loadedLevel == 0)
+				{
+					Application.isMobilePlatform = true;
+					Application.isEditor = false;
+					Application.platform = RuntimePlatform.Android;
+				}
+				else output.WriteLine("  (the device is chosen before a match)");
+				break;
+			case "stick":
+				if (Application.isMobilePlatform) Drag(new Vector2(Screen.width * 0.2f, Screen.height * 0.3f), new Vector2(0, 5), float.Parse(arg));
+				else output.WriteLine("  (the stick is on a phone's screen: say phone first)");
+				Pose();
+				break;
+			case "look":
+				if (Application.isMobilePlatform) Drag(new Vector2(Screen.width * 0.7f, Screen.height * 0.6f), new Vector2(20, 0), float.Parse(arg));
+				else
+				{
+					Input.SetAxis("Mouse X", 4);
+					Engine.RunSeconds(float.Parse(arg));
+					Input.SetAxis("Mouse X", 0);
+				}
+				Pose();
+				break;
+			case "snipe":
+				if (GameManager.self != null) Trigger(ScreenPointOf(GameManager.self.TOUCHbuttons, touchButtons.KEYS.ShotSec), 1);
+				break;
+			case "aim":
+				AimController aim = UnityEngine.Object.FindObjectOfType<AimController>();
+				if (aim != null)
+				{
+					aim.enabled = !aim.enabled;
+					output.WriteLine("  aim assist: " + (aim.enabled ? "on" : "off"));
+				}
+				else output.WriteLine("  (no aim assist toggle on this screen)");
+				break;
 			case "resume": GameManager.self.OnPauseCancelled(); break;
 			case "roster":
 				if (GameManager.self != null && GameManager.self.UIOBJ_GotoRoster.activeInHierarchy)
@@ -131,19 +167,78 @@ public class Play
 				Vector3 to = target.myTrans.position - me.myTrans.position;
 				to.y = 0;
 				if (to.sqrMagnitude > 0) me.myTrans.rotation = Quaternion.LookRotation(to);
-				Input.mousePosition = ScreenPointOf(gm.TOUCHbuttons, touchButtons.KEYS.Shot_pri);
-				Input.SetMouseButton(0, true);
 			}
-			else Input.SetMouseButton(0, false);
+			Hold(target != null ? ScreenPointOf(gm.TOUCHbuttons, touchButtons.KEYS.Shot_pri) : (Vector3?)null);
 			Engine.Frame(Engine.Step);
 			if (f % (int)(1 / Engine.Step) == 0) Show();
 		}
-		Input.SetMouseButton(0, false);
+		Lift();
+	}
+
+	/// <summary>Holds a finger (on a phone) or the mouse button on that point of the screen, or lifts it.</summary>
+	static void Hold(Vector3? point)
+	{
+		bool held = Application.isMobilePlatform ? Input.touches.Length > 0 && Input.touches[0].phase != TouchPhase.Ended : Input.GetMouseButton(0);
+		if (!Application.isMobilePlatform)
+		{
+			if (point != null) Input.mousePosition = point.Value;
+			Input.SetMouseButton(0, point != null);
+		}
+		else if (point != null) Input.touches = new[] { Finger(point.Value, held ? TouchPhase.Stationary : TouchPhase.Began, Vector2.zero) };
+		else Input.touches = held ? new[] { Finger(Input.touches[0].position, TouchPhase.Ended, Vector2.zero) } : new Touch[0];
+	}
+
+	/// <summary>Presses the point for the frames, then lifts.</summary>
+	static void Trigger(Vector3 point, int frames)
+	{
+		for (int f = 0; f < frames; f++)
+		{
+			Hold(point);
+			Engine.RunFrames(1);
+		}
+		Lift();
+	}
+
+	static void Lift()
+	{
+		Hold(null);
 		Engine.RunFrames(1);
+		Hold(null);
+	}
+
+	static Touch Finger(Vector2 at, TouchPhase phase, Vector2 delta)
+	{
+		return new Touch { fingerId = 1, position = at, phase = phase, deltaPosition = delta };
+	}
+
+	/// <summary>A finger touches the point and moves by step each frame for the seconds, then lifts.</summary>
+	static void Drag(Vector2 at, Vector2 step, float seconds)
+	{
+		Input.touches = new[] { Finger(at, TouchPhase.Began, Vector2.zero) };
+		Engine.RunFrames(1);
+		for (float t = 0; t < seconds; t += Engine.Step)
+		{
+			at += step;
+			Input.touches = new[] { Finger(at, TouchPhase.Moved, step) };
+			Engine.RunFrames(1);
+		}
+		Input.touches = new[] { Finger(at, TouchPhase.Ended, Vector2.zero) };
+		Engine.RunFrames(1);
+		Input.touches = new Touch[0];
+	}
+
+	/// <summary>Where the player stands and looks.</summary>
+	void Pose()
+	{
+		if (GameManager.self == null || GameManager.self.LocalPlayer == null) return;
+		Transform me = GameManager.self.LocalPlayer.myTrans;
+		Vector3 view = GlobalVals.CamTrans.eulerAngles;
+		output.WriteLine(string.Format("    you: at ({0:0.0}, {1:0.0}), facing {2:0}°, view {3:0}° up", me.position.x, me.position.z,
+			view.y, view.x > 180 ? 360 - view.x : 0 - view.x));
 	}
 
 	/// <summary>Where a touch key lies on the screen, seen through the orthographic GUI camera.</summary>
-	static Vector3 ScreenPointOf(touchButtons buttons, touchButtons.KEYS key)
+	public static Vector3 ScreenPointOf(touchButtons buttons, touchButtons.KEYS key)
 	{
 		Camera cam = buttons.GUIcamera;
 		Vector3 local = buttons.Buttons[(int)key].transform.localPosition;
@@ -187,6 +282,11 @@ public class Play
 			if (fighters != lastFighters && fighters.Length > 0) output.WriteLine("    fighters: " + fighters);
 			lastFighters = fighters;
 		}
+		GameManager gm = GameManager.self;
+		string hud = gm != null && gm.UIOBJ_gameState_playing.activeInHierarchy ? "weapon keys " + string.Join(" ", gm.SelectionButtons.Select(Key))
+			+ (ControlManager.self.hudObjectSnipe.activeSelf ? ", sniper scope" : "") : null;
+		if (hud != null && hud != lastHud) output.WriteLine("    hud: " + hud);
+		lastHud = hud;
 		if (DataManager.CurrentPlayerData != null && DataManager.CurrentPlayerData.Coins != lastCoins)
 		{
 			lastCoins = DataManager.CurrentPlayerData.Coins;
@@ -203,6 +303,14 @@ public class Play
 			output.WriteLine("    (" + lastExceptions + " script exceptions so far; the first: "
 				+ Engine.Logs.First(l => l.StartsWith("Exception")).Split((char)10)[0] + ")");
 		}
+	}
+
+	/// <summary>A weapon key as the HUD shows it: [current], (faded when empty).</summary>
+	static string Key(uiButton_WeaponSelect b)
+	{
+		string key = "" + (b.m_keyCode - KeyCode.Alpha0);
+		if (b.transform.localScale.x > 1) key = "[" + key + "]";
+		return b.GetComponent<CanvasGroup>().alpha < 1 ? "(" + key + ")" : key;
 	}
 
 	static string Describe(CharacterScript c)

@@ -605,6 +605,7 @@ public class GameManager : MonoBehaviour
 		Cursor.visible = true;
 		UIOBJ_gameState_paused.SetActive(true);
 		GlobalVals.currentGameState = GameState.GAME_PAUSED;
+		TOUCHbuttons.SendMessage("OnPauseGame");
 	}
 
 	public void OnPauseCancelled()
@@ -615,6 +616,7 @@ public class GameManager : MonoBehaviour
 		Time.timeScale = 1;
 		UIOBJ_gameState_playing.SetActive(true);
 		GlobalVals.currentGameState = GameState.GAME_PLAYING;
+		TOUCHbuttons.SendMessage("OnResumeGame");
 	}
 
 	public void OnGameOverRequest()

@@ -91,7 +91,9 @@ namespace UnityEngine
 		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
-		public static void PlayClipAtPoint(AudioClip audioClip, Vector3 position, float volume = 1f) { }
+		// Host: the clip PlayClipAtPoint played last.
+		public static AudioClip lastClipAtPoint;
+		public static void PlayClipAtPoint(AudioClip audioClip, Vector3 position, float volume = 1f) { lastClipAtPoint = audioClip; }
 	}
 
 	public class AudioListener : Behaviour
@@ -219,6 +221,7 @@ namespace UnityEngine
 		{
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
+			AudioSource.lastClipAtPoint = null;
 			Cursor.lockState = CursorLockMode.None;
 			Cursor.visible = true;
 			Screen.SetResolution(1280, 720, false);

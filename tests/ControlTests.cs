@@ -43,6 +43,13 @@ public class ControlTests
 		play.Run("weapon", "4");
 		Scene.Bot(Abilities.KingOfCards).takeDamage(me, 10);
 		Assert.Same(gm.uiSfx_hitmarker_bat, AudioSource.lastClipAtPoint);
+
+		AiScript king = Scene.Bot(Abilities.KingOfCards);
+		king.myKills = 3;
+		Engine.RunSeconds(1);
+		Assert.True(gm.UIL_LeaderTexture.gameObject.activeInHierarchy);
+		Assert.Same(king.icon, gm.UIL_LeaderTexture.sprite);
+		Assert.Equal("3", gm.UIL_LeaderScore.text);
 	}
 
 	[Fact]

@@ -136,6 +136,11 @@ public static class Game
 			Fighter("Jack", Abilities.Jack, 5, 5, 4),
 			Fighter("Tinker", Abilities.Engineer, 4, 5, 6),
 		};
+		// Photon's resource "NetPlayer": a fighter with a view and netScript_avatar, which takes what it needs from the AiScript.
+		GameObject netPlayer = Fighter("NetPlayer", Abilities.None, 5, 5, 5);
+		netPlayer.AddComponent<PhotonView>();
+		netPlayer.AddComponent<netScript_avatar>().MyJoints = netPlayer.GetComponentsInChildren<Rigidbody>();
+		PhotonNetwork.RegisterPrefab("NetPlayer", netPlayer);
 	}
 
 	static void Pickup(GameObject go, pickupType kind, WeaponType type, int amount, bool isDrop)

@@ -32,7 +32,7 @@ public class Play
 
 	static bool Takes(string word)
 	{
-		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon" }.Contains(word);
+		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon", "room" }.Contains(word);
 	}
 
 	static int N(string arg) { return int.Parse(arg); }
@@ -66,6 +66,7 @@ public class Play
 				Engine.RunSeconds(0.5f);
 				break;
 			case "cancel": FakeMultiplayer.instance.Cancel(); break;
+			case "room": PhotonNetwork.HostJoinRoom(arg); break;
 			case "fight": Fight(float.Parse(arg)); break;
 			case "idle": Idle(float.Parse(arg)); break;
 			case "weapon": Press(KeyCode.Alpha0 + N(arg)); break;

@@ -47,6 +47,8 @@ public class PlayerScript : CharacterScript
 		myTrans.position = spot.position;
 		myTrans.rotation = spot.rotation;
 		myHealth = 100;
+		// Online the avatar takes the hits (takeDamage by RPC, which ignores a dead avatar), so it lives again too.
+		if (myNetScript != null) myNetScript.myHealth = myHealth;
 	}
 
 	void Update()

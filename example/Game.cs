@@ -101,11 +101,12 @@ public static class Game
 	{
 		impact = Engine.Prefab("Impact", null);
 		// The aim assist's zone around a bot: only the aim assist's cast sees its layer, and the hit
-		// reports the helper's body, which is on the AI layer.
+		// reports the helper's body, which is on the AI layer (not kinematic, so the ragdoll set-up
+		// of bots and avatars leaves it alone).
 		aimHelper = Engine.Prefab("AimAssistHelper", go =>
 		{
 			go.layer = AILayer;
-			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.AddComponent<Rigidbody>();
 			GameObject zone = Obj("Zone", go.transform);
 			zone.layer = AimLayer;
 			zone.AddComponent<SphereCollider>().radius = 1.5f;
@@ -148,6 +149,11 @@ public static class Game
 			Fighter("Jack", Abilities.Jack, 5, 5, 4),
 			Fighter("Tinker", Abilities.Engineer, 4, 5, 6),
 		};
+		// Photon's resource "NetPlayer": a fighter with a view and netScript_avatar, which takes what it needs from the AiScript.
+		GameObject netPlayer = Fighter("NetPlayer", Abilities.None, 5, 5, 5);
+		netPlayer.AddComponent<PhotonView>();
+		netPlayer.AddComponent<netScript_avatar>().MyJoints = netPlayer.GetComponentsInChildren<Rigidbody>();
+		PhotonNetwork.RegisterPrefab("NetPlayer", netPlayer);
 	}
 
 	static void Pickup(GameObject go, pickupType kind, WeaponType type, int amount, bool isDrop)
@@ -434,6 +440,7 @@ public static class Game
 		GameObject paused = Obj("UIOBJ_gameState_paused", hud, active: false);
 		gm.UIOBJ_gameState_paused = paused;
 		gm.PauseTitle = Label("PauseTitle", paused.transform, "PAUSED");
+		Label("Leave", paused.transform, "BACK TO ROSTER");
 		gm.UIOBJ_gameState_respawning = Label("Respawning", hud, "RESPAWNING...", false).gameObject;
 		GameObject ending = Obj("UIOBJ_gameState_ending", hud, active: false);
 		gm.UIOBJ_gameState_ending = ending;

@@ -12,7 +12,7 @@ public class Play
 {
 	readonly TextWriter output;
 	readonly Dictionary<string, string> shown = new Dictionary<string, string>();
-	string lastHeader, lastFighters, lastHud;
+	string lastHeader, lastFighters, lastHud, lastOnline = "offline, multiplayer kills 0";
 	int lastCoins = -1, lastAds, lastExceptions;
 
 	public Play(TextWriter output) { this.output = output; }
@@ -32,7 +32,7 @@ public class Play
 
 	static bool Takes(string word)
 	{
-		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "fight", "idle", "weapon", "stick", "look" }.Contains(word);
+		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "room", "fight", "idle", "weapon", "stick", "look" }.Contains(word);
 	}
 
 	static int N(string arg) { return int.Parse(arg); }
@@ -66,6 +66,7 @@ public class Play
 				Engine.RunSeconds(0.5f);
 				break;
 			case "cancel": FakeMultiplayer.instance.Cancel(); break;
+			case "room": PhotonNetwork.HostJoinRoom(arg); break;
 			case "fight": Fight(float.Parse(arg)); break;
 			case "idle": Idle(float.Parse(arg)); break;
 			case "weapon": Press(KeyCode.Alpha0 + N(arg)); break;
@@ -111,6 +112,13 @@ public class Play
 				if (GameManager.self != null && GameManager.self.UIOBJ_GotoRoster.activeInHierarchy)
 				{
 					GameManager.self.Goto_RosterMenu();
+					Engine.RunSeconds(2);
+				}
+				else if (GameManager.self != null && GameManager.self.UIOBJ_gameState_playing.activeInHierarchy | GameManager.self.UIOBJ_gameState_paused.activeInHierarchy)
+				{
+					// In a match: Escape if needed, then the pause panel's button.
+					if (!GameManager.self.UIOBJ_gameState_paused.activeInHierarchy) Press(KeyCode.Escape);
+					GameManager.self.OnGameOverRequest();
 					Engine.RunSeconds(2);
 				}
 				else output.WriteLine("  (no roster button on this screen)");
@@ -292,6 +300,9 @@ public class Play
 			lastCoins = DataManager.CurrentPlayerData.Coins;
 			output.WriteLine("    saved coins: " + lastCoins);
 		}
+		string online = (PhotonNetwork.inRoom ? "in the room as " + PhotonNetwork.player.name : "offline") + ", multiplayer kills " + GlobalVals.Stat_TotalMPKills;
+		if (online != lastOnline) output.WriteLine("    photon: " + online);
+		lastOnline = online;
 		if (Advertisement.shownCount != lastAds)
 		{
 			lastAds = Advertisement.shownCount;

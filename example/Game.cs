@@ -84,6 +84,7 @@ public static class Game
 	{
 		T tween = go.AddComponent<T>();
 		typeof(T).GetField("Curve").SetValue(tween, AnimationCurve.Linear(0, 0, 1, 1));
+		if (tween is ScaleTo pop) { pop.StartScale = Vector3.one; pop.EndScale = Vector3.one * 1.2f; }
 		tween.enabled = false;
 		return tween;
 	}
@@ -362,6 +363,7 @@ public static class Game
 		gm.CurrentTargetName = Label("TargetName", p);
 		GameObject leader = Obj("Leader", p, active: false);
 		gm.anm_leader = Tween<MoveTo>(Obj("LeaderSlide", leader.transform));
+		gm.anm_leader.From = new Vector3(-300, 0, 0);
 		gm.UIL_LeaderTexture = Obj("LeaderIcon", leader.transform).AddComponent<Image>();
 		gm.UIL_LeaderScore = Label("LeaderScore", leader.transform);
 		GameObject kill = Obj("KillMsg", p, active: false);
@@ -375,6 +377,7 @@ public static class Game
 		gm.anm_scale_heal = Tween<ScaleTo>(heal);
 		gm.anm_fade_heal = Tween<FadeTo>(heal);
 		gm.anm_fade_heal.playOnEnable = false;
+		gm.anm_fade_heal.From = new Color(0, 1, 0, 0.5f);
 		gm.hud_obj_hitmarker = Obj("Hitmarker", p, active: false);
 		gm.SelectionButtons = new uiButton_WeaponSelect[4];
 		for (int i = 0; i < 4; i++)

@@ -33,7 +33,7 @@ public class SpinFor : MonoBehaviour
 		var accel = 0.0f;
 		var accelPerc = 0.0f;
 
-        while ((Perc < 1) || (this.loop)) {
+        while ((Perc < Duration) || (this.loop)) {
 			var timeSinceStarted = Time.time - _lerpStartTime;
 			Perc = timeSinceStarted / Duration;
 			

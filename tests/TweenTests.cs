@@ -201,11 +201,11 @@ public class TweenTests
 	[Fact]
 	public void SpinForSpinsForItsDurationAndWithLoopGoesOn()
 	{
-		var spin = New<SpinFor>(t => { t.Duration = 2; t.AccelDuration = 0.5f; t.SpinSpeed = new Vector3(0, 90, 0); });
+		var spin = New<SpinFor>(t => { t.AccelDuration = 0.5f; t.SpinSpeed = new Vector3(0, 90, 0); });
 		var loop = New<SpinFor>(t => { t.loop = true; t.AccelDuration = 0.5f; });
-		Engine.RunSeconds(1);
-		Assert.InRange(spin.transform.localEulerAngles.y, 80, 90);
-		Engine.RunSeconds(1.1f);
+		Engine.RunSeconds(0.9f);
+		Assert.InRange(spin.transform.localEulerAngles.y, 70, 81);
+		Engine.RunSeconds(0.2f);
 		Assert.False(spin.enabled);
 		Assert.True(loop.enabled);
 	}

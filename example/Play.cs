@@ -168,7 +168,7 @@ public class Play
 			GameManager gm = GameManager.self;
 			CharacterScript me = gm != null ? gm.LocalPlayer : null;
 			CharacterScript target = me == null || GlobalVals.currentGameState != GameState.GAME_PLAYING ? null : gm.AllPlayers
-				.Where(c => c != null && c != me && c.myHealth > 0 && c.myCollider != null && c.myCollider.enabled)
+				.Where(c => c != null && c != me && c != me.myNetScript && c.myHealth > 0 && c.myCollider != null && c.myCollider.enabled)
 				.OrderBy(c => Vector3.Distance(c.myTrans.position, me.myTrans.position)).FirstOrDefault();
 			if (target != null)
 			{
@@ -326,7 +326,7 @@ public class Play
 
 	static string Describe(CharacterScript c)
 	{
-		string name = c.isBOT ? c.myName : "YOU";
+		string name = c.isBOT || c.isNetRemote ? c.myName : "YOU";
 		string weapon = c.currentWeapon != null ? " " + c.currentWeapon.Type + ":" + c.currentWeapon.ammoClip : "";
 		return name + " " + (c.myHealth > 0 ? (int)c.myHealth + "hp" : "dead") + " " + c.myKills + "k" + weapon;
 	}

@@ -96,7 +96,10 @@ public class Play
 				Pose();
 				break;
 			case "snipe":
-				if (GameManager.self != null) Trigger(ScreenPointOf(GameManager.self.TOUCHbuttons, touchButtons.KEYS.ShotSec), 1);
+				if (GameManager.self == null) break;
+				Hold(ScreenPointOf(GameManager.self.TOUCHbuttons, touchButtons.KEYS.ShotSec));
+				Engine.RunFrames(1);
+				Lift();
 				break;
 			case "aim":
 				AimController aim = UnityEngine.Object.FindObjectOfType<AimController>();
@@ -114,7 +117,7 @@ public class Play
 					GameManager.self.Goto_RosterMenu();
 					Engine.RunSeconds(2);
 				}
-				else if (GameManager.self != null && GameManager.self.UIOBJ_gameState_playing.activeInHierarchy | GameManager.self.UIOBJ_gameState_paused.activeInHierarchy)
+				else if (GameManager.self != null && (GameManager.self.UIOBJ_gameState_playing.activeInHierarchy || GameManager.self.UIOBJ_gameState_paused.activeInHierarchy))
 				{
 					// In a match: Escape if needed, then the pause panel's button.
 					if (!GameManager.self.UIOBJ_gameState_paused.activeInHierarchy) Press(KeyCode.Escape);
@@ -194,17 +197,6 @@ public class Play
 		}
 		else if (point != null) Input.touches = new[] { Finger(point.Value, held ? TouchPhase.Stationary : TouchPhase.Began, Vector2.zero) };
 		else Input.touches = held ? new[] { Finger(Input.touches[0].position, TouchPhase.Ended, Vector2.zero) } : new Touch[0];
-	}
-
-	/// <summary>Presses the point for the frames, then lifts.</summary>
-	static void Trigger(Vector3 point, int frames)
-	{
-		for (int f = 0; f < frames; f++)
-		{
-			Hold(point);
-			Engine.RunFrames(1);
-		}
-		Lift();
 	}
 
 	static void Lift()

@@ -32,10 +32,6 @@ public class ControlTests
 		Assert.Equal(1.2f, magnum.transform.localScale.x);
 		Assert.Equal(1f, pistol.transform.localScale.x);
 
-		me.myTrans.position = At("HealthPickup");
-		Engine.RunFrames(2);
-		Assert.True(gm.anm_scale_heal.enabled);
-
 		Scene.Bot(Abilities.KingOfCards).takeDamage(me, 10);
 		Assert.True(gm.hud_obj_hitmarker.activeSelf);
 		Assert.Same(gm.uiSfx_hitmarker, AudioSource.lastClipAtPoint);

@@ -12,17 +12,13 @@ public class TweenTests
 
 	static MoveTo NewMove(bool ignoreTimescale)
 	{
-		MoveTo move = null;
-		Engine.Build(() =>
+		return New<MoveTo>(move =>
 		{
-			move = new GameObject("panel").AddComponent<MoveTo>();
-			move.Curve = AnimationCurve.Linear(0, 0, 1, 1);
 			move.From = Vector3.zero;
 			move.To = new Vector3(10, 0, 0);
 			move.Duration = 1;
 			move.ignoreTimescale = ignoreTimescale;
 		});
-		return move;
 	}
 
 	[Fact]
@@ -52,13 +48,10 @@ public class TweenTests
 	[Fact]
 	public void ScaleToStopsWhenItsObjectIsDisabledAndRestartsFromTheBeginning()
 	{
-		ScaleTo scale = null;
-		Engine.Build(() =>
+		ScaleTo scale = New<ScaleTo>(t =>
 		{
-			scale = new GameObject("coin").AddComponent<ScaleTo>();
-			scale.Curve = AnimationCurve.Linear(0, 0, 1, 1);
-			scale.StartScale = Vector3.one;
-			scale.EndScale = new Vector3(3, 3, 3);
+			t.StartScale = Vector3.one;
+			t.EndScale = new Vector3(3, 3, 3);
 		});
 		Engine.RunSeconds(0.5f);
 		Assert.InRange(scale.transform.localScale.x, 1.8f, 2.2f);

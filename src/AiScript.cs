@@ -581,6 +581,8 @@ public class AiScript : CharacterScript
 
             yield return null;
         }
+        // A loop ended by the game over is no death: no kill credited, no death sequence, no respawn.
+        if (MatchOver) yield break;
 
         // Do Extra Kills
         if (LastAttacker != null)

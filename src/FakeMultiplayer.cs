@@ -70,7 +70,7 @@ public class FakeMultiplayer : MonoBehaviour {
 				if (Application.loadedLevel != 0)
 				Application.LoadLevel(0);
 				
-				while(menuMain.self.gameObject == null)
+				while(menuMain.self == null) yield return null;
 				menuMain.self.FakeMP_Searching.Hide("No connection");
 				
 				break; // End Story; No InternetConnection
@@ -82,7 +82,7 @@ public class FakeMultiplayer : MonoBehaviour {
 				if (Application.loadedLevel != 0)
 				Application.LoadLevel(0);
 				
-				while(menuMain.self.gameObject == null)
+				while(menuMain.self == null) yield return null;
 				menuMain.self.FakeMP_Searching.Hide("Error Connecting");
 				
 				break; // End Story; No InternetConnection

@@ -23,7 +23,11 @@ public class Projectile : MonoBehaviour {
 		CharacterScript victim = Col.GetComponent<CharacterScript>();
 		if (victim != null && victim != myOwner)
 		{
-			victim.takeDamage(myOwner, damage);
+			// Online only the owner's own copy deals damage, by RPC as the hitscan shot does; the others are for show.
+			if (!PhotonNetwork.inRoom)
+				victim.takeDamage(myOwner, damage);
+			else if (myOwner.isNetLocal)
+				victim.myPhotonview.RPC("takeDamage", PhotonTargets.All, damage, myOwner.myNetScript.myPhotonview.viewID);
 			Destroy(gameObject);
 		}
 	}

@@ -139,8 +139,8 @@ public class netScript_avatar : CharacterScript {
             if (myKills >= ModeManager.currentGameMode.GoalScore)
 			{
 				GAMEmanager.StartCoroutine("DoGameOver");
-				// AllBuffered means players who join later also receive the game-over call.
-				myPhotonview.RPC("GetGameOVer",PhotonTargets.AllBuffered);
+				// The others get the game-over call (this client started it above); buffered, so players who join later receive it too.
+				myPhotonview.RPC("GetGameOVer",PhotonTargets.OthersBuffered);
                 break;
             }
 

@@ -29,7 +29,11 @@ public class pickupScript : MonoBehaviour {
 			case pickupType.Health:
 				taker.myHealth += Amount;
 				if (isLocal)
+				{
 					GameManager.self.OnGotHealth();
+					// Online the avatar takes the hits, so it gets the health too, as in PlayerScript.Spawn.
+					if (taker.myNetScript != null) taker.myNetScript.myHealth = taker.myHealth;
+				}
 				break;
 			case pickupType.Weapon:
 				WeaponScript[] weapons = taker.isBOT ? taker.WEAPmanager.Weapons : taker.AllWeapons;
@@ -38,8 +42,11 @@ public class pickupScript : MonoBehaviour {
 					GameManager.self.OnGotWeapon(Type);
 				break;
 			case pickupType.Coins:
-				GameManager.self.Coins_pickedUp += Amount;
-				GameManager.self.UIHUD_CoinMsg.GetCoin(Amount);
+				if (isLocal)
+				{
+					GameManager.self.Coins_pickedUp += Amount;
+					GameManager.self.UIHUD_CoinMsg.GetCoin(Amount);
+				}
 				break;
 		}
 

@@ -25,28 +25,22 @@ public class MatchTests
 	{
 		Scene.Start("custom", "ok", "map", "0");
 		GameManager gm = GameManager.self;
-		bool died = false, respawned = false, tookItem = false;
+		bool died = false, respawned = false;
+		var taken = new System.Collections.Generic.HashSet<pickupType>();
 		for (int s = 0; s < 90; s++)
 		{
 			Engine.RunSeconds(1);
 			if (gm.AllBOTS.Any(b => b.myHealth <= 0)) died = true;
 			else if (died) respawned = true;
-			if (GameManager.AllPickups.Any(p => p != null && !p.GetComponent<itemOfInterest>().Active)) tookItem = true;
+			foreach (itemOfInterest item in GameManager.AllPickups.Where(p => p != null).Select(p => p.GetComponent<itemOfInterest>()))
+				if (!item.Active) taken.Add(item.Class);
 		}
-		Assert.True(died && respawned && tookItem);
+		Assert.True(died && respawned);
 		Assert.True(gm.AllPlayers.Sum(c => c.myKills) > 0);
-		Assert.Contains(gm.AllBOTS, b => b.currentWeapon.Type != WeaponType.Fist);
-	}
-
-	[Fact]
-	public void ThePlayersKillsShowAKillMessageAndEarnCoins()
-	{
-		Scene.Start("custom", "difficulty", "0", "ok", "map", "0", "fight", "20");
-		GameManager gm = GameManager.self;
-		Assert.True(gm.LocalPlayer.myKills > 0);
-		Assert.Equal(gm.LocalPlayer.myKills, gm.Coins_fromKills);
-		Assert.StartsWith("YOU killed ", gm.UIHUD_KillMsg.Text.text);
-		Assert.Equal("+1", gm.UIHUD_CoinMsg.Text.text);
+		// The player stood still: the bots took a weapon and the coins, which are not the player's.
+		Assert.Contains(pickupType.Weapon, taken);
+		Assert.Contains(pickupType.Coins, taken);
+		Assert.Equal(0, gm.Coins_pickedUp);
 	}
 
 	[Fact]
@@ -55,13 +49,17 @@ public class MatchTests
 		Scene.Start("custom", "difficulty", "0", "ok", "map", "0", "fight", "150");
 		GameManager gm = GameManager.self;
 		Assert.Equal(GameState.GAME_ENDING, GlobalVals.currentGameState);
+		Assert.StartsWith("YOU killed ", gm.UIHUD_KillMsg.Text.text);
+		Assert.Equal("+1", gm.UIHUD_CoinMsg.Text.text);
+		Assert.Equal(ModeManager.currentGameMode.GoalScore, gm.LocalPlayer.myKills);
+		Assert.Equal(gm.LocalPlayer.myKills, gm.Coins_fromKills);
 		Assert.Equal("You Win !", gm.UIL_Winner.text);
 		Assert.Equal("YOU", gm.UIOBJ_CharCards[0].UIT_AvatarName.text);
 		Assert.Equal("10", gm.coins_victory.text);
 		Assert.Equal(gm.Coins_fromKills + gm.Coins_pickedUp + 10, gm.Coins_Total);
 		Assert.Equal(gm.Coins_Total.ToString(), gm.coins_total.text);
 		int saved = DataManager.CurrentPlayerData.Coins;
-		Assert.True(saved >= gm.Coins_Total);
+		Assert.Equal(gm.Coins_Total, saved);
 		Assert.Equal(0, Advertisement.shownCount);
 
 		new Play(System.IO.TextWriter.Null).Run("roster");

@@ -137,7 +137,9 @@ public class MenuTests
 	{
 		string down;
 		using (Serve(out down)) { }
-		Scene.Start("online", down, "idle", "10");
+		Scene.Start("online", down);
+		Assert.Equal("No connection", menuMain.self.FakeMP_Searching.message.text);
+		new Play(System.IO.TextWriter.Null).Run("idle", "10");
 		Assert.False(FakeMultiplayer.Connected);
 		Assert.Equal(0, Application.loadedLevel);
 

@@ -106,12 +106,25 @@ public class OnlineTests
 		Engine.RunSeconds(5);
 		mine.myPhotonview.RPC("takeDamage", PhotonTargets.All, 30f, bob.myPhotonview.viewID);
 		Assert.Equal(70f, me.myHealth);
+		me.myTrans.position = GameObject.Find("HealthPickup").transform.position;
+		Engine.RunFrames(2);
+		mine.myPhotonview.RPC("takeDamage", PhotonTargets.All, 10f, bob.myPhotonview.viewID);
+		Assert.Equal(100f, me.myHealth);
+
+		// A thrown club: the copy made for Bob's throw is for show, the own copy hurts Bob by RPC.
+		GameObject club = me.AllWeapons[(int)WeaponType.Club].Projectile;
+		Object.Instantiate(club, me.myTrans.position, Quaternion.identity).GetComponent<Projectile>().myOwner = bob;
+		Object.Instantiate(club, bob.myTrans.position, Quaternion.identity).GetComponent<Projectile>().myOwner = me;
+		PhotonView.sent.Clear();
+		Engine.RunFrames(2);
+		Assert.Equal((100f, 50f), (me.myHealth, bob.myHealth));
+		Assert.Equal(("takeDamage", "All"), PhotonView.sent[0]);
 
 		mine.myPhotonview.RPC("confirmHit", PhotonNetwork.player);
 		Assert.True(gm.hud_obj_hitmarker.activeSelf);
 		mine.my_Ability = Abilities.MrHeali;
 		mine.myPhotonview.RPC("OnRemoteKillConfirmed", PhotonNetwork.player, bob.myPhotonview.viewID);
-		Assert.Equal((1, 1, 90f), (mine.myKills, me.myKills, mine.myHealth));
+		Assert.Equal((1, 1, 120f), (mine.myKills, me.myKills, mine.myHealth));
 		Assert.Equal("YOU killed Bob", gm.UIHUD_KillMsg.Text.text);
 		mine.my_Ability = Abilities.Leech;
 		int clip = me.currentWeapon.ammoClip;
@@ -120,7 +133,7 @@ public class OnlineTests
 
 		mine.myKills = ModeManager.currentGameMode.GoalScore;
 		Engine.RunFrames(1);
-		Assert.Contains(("GetGameOVer", "AllBuffered"), PhotonView.sent);
+		Assert.Contains(("GetGameOVer", "OthersBuffered"), PhotonView.sent);
 		Assert.Equal(GameState.GAME_ENDING, GlobalVals.currentGameState);
 	}
 

@@ -1,6 +1,7 @@
 // The user's side of the example: each word is a click, a key or some seconds of play, after which
 // it prints what the screen shows (the scene, the page or game state, and the texts that changed).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,7 +14,8 @@ public class Play
 	readonly TextWriter output;
 	readonly Dictionary<string, string> shown = new Dictionary<string, string>();
 	string lastHeader, lastFighters, lastHud, lastOnline = "offline, multiplayer kills 0";
-	int lastCoins = -1, lastAds, lastExceptions;
+	int lastCoins = -1, lastAds, lastExceptions, lastPlayerID = 1;
+	readonly Dictionary<string, PhotonPlayer> others = new Dictionary<string, PhotonPlayer>();
 
 	public Play(TextWriter output) { this.output = output; }
 
@@ -25,14 +27,15 @@ public class Play
 			string arg = i + 1 < words.Length ? words[i + 1] : "0";
 			output.WriteLine("> " + word + (Takes(word) ? " " + arg : ""));
 			if (Takes(word)) i++;
+			int sent = PhotonView.sent.Count;
 			Do(word, arg);
-			Show();
+			Show(sent);
 		}
 	}
 
 	static bool Takes(string word)
 	{
-		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "room", "fight", "idle", "weapon", "stick", "look" }.Contains(word);
+		return new[] { "difficulty", "remove", "edit", "pick", "map", "online", "room", "join", "leave", "fight", "idle", "weapon", "stick", "look" }.Contains(word);
 	}
 
 	static int N(string arg) { return int.Parse(arg); }
@@ -67,6 +70,20 @@ public class Play
 				break;
 			case "cancel": FakeMultiplayer.instance.Cancel(); break;
 			case "room": PhotonNetwork.HostJoinRoom(arg); break;
+			case "join":
+				if (GameManager.self == null || !PhotonNetwork.inRoom) { output.WriteLine("  (others join during a match in a room)"); break; }
+				// Another player joins, and that player's client makes its avatar at a spawn spot.
+				PhotonPlayer joining = others[arg] = new PhotonPlayer(++lastPlayerID, arg, false);
+				GameManager.self.StartCoroutine(InFrame(() =>
+				{
+					PhotonNetwork.HostPlayerConnected(joining);
+					PhotonNetwork.HostInstantiate(joining, "NetPlayer", GameManager.SpawnSpots[UnityEngine.Random.Range(0, GameManager.SpawnSpots.Length)].transform.position, Quaternion.identity);
+				}));
+				break;
+			case "leave":
+				if (others.Remove(arg, out PhotonPlayer gone)) PhotonNetwork.HostPlayerDisconnected(gone);
+				else output.WriteLine("  (no player " + arg + " joined)");
+				break;
 			case "fight": Fight(float.Parse(arg)); break;
 			case "idle": Idle(float.Parse(arg)); break;
 			case "weapon": Press(KeyCode.Alpha0 + N(arg)); break;
@@ -143,6 +160,13 @@ public class Play
 	static rosterButton Seat(int id)
 	{
 		return UnityEngine.Object.FindObjectsOfType<rosterButton>().First(b => b.ID == id);
+	}
+
+	/// <summary>Runs the action during the next frame, where Photon dispatches what comes in (so Destroy calls in it end with that frame).</summary>
+	static IEnumerator InFrame(Action action)
+	{
+		yield return null;
+		action();
 	}
 
 	static void Press(KeyCode key)
@@ -248,7 +272,7 @@ public class Play
 	}
 
 	/// <summary>Prints what changed on the screen since it was last shown.</summary>
-	public void Show()
+	public void Show(int sentFrom = int.MaxValue)
 	{
 		string header = "[" + Application.loadedLevelName + "] " + (Application.loadedLevel == 0
 			? string.Join(" ", Engine.Live.Where(g => g.name.StartsWith("menPage_") && g.activeInHierarchy).Select(g => g.name.Substring(8)))
@@ -293,7 +317,8 @@ public class Play
 			output.WriteLine("    saved coins: " + lastCoins);
 		}
 		string online = (PhotonNetwork.inRoom ? "in the room as " + PhotonNetwork.player.name : "offline") + ", multiplayer kills " + GlobalVals.Stat_TotalMPKills;
-		if (online != lastOnline) output.WriteLine("    photon: " + online);
+		string sent = string.Join("; ", PhotonView.sent.Skip(sentFrom).GroupBy(s => s.method + " to " + s.target).Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : "")));
+		if (online != lastOnline || sent != "") output.WriteLine("    photon: " + online + (sent != "" ? ", sent " + sent : ""));
 		lastOnline = online;
 		if (Advertisement.shownCount != lastAds)
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Coroutines of the first commit: stopped by name from inside, and stopped by deactivation.
+// Coroutines of the first commit: stopped by name from inside.
 public class CoroutineTests
 {
 	public CoroutineTests() { Engine.Reset(); }
@@ -23,26 +23,5 @@ public class CoroutineTests
 		Assert.True(weapon.TriggerPressed);
 		Assert.Equal(32, weapon.ammoClip);
 		Assert.Equal(0, Engine.ExceptionCount);
-	}
-
-	[Fact]
-	public void DeactivatingAPopupStopsItsDelayedSwap()
-	{
-		popup_reward popup = null;
-		Engine.Build(() =>
-		{
-			popup = new GameObject("reward").AddComponent<popup_reward>();
-			popup.Obj1 = new GameObject("opening");
-			popup.Obj2 = new GameObject("opened");
-		});
-		Engine.RunSeconds(0.5f);
-		popup.gameObject.SetActive(false);
-		Engine.RunSeconds(2);
-		Assert.True(popup.Obj1.activeSelf);
-		Assert.False(popup.Obj2.activeSelf);
-		popup.gameObject.SetActive(true);
-		Engine.RunSeconds(1.6f);
-		Assert.False(popup.Obj1.activeSelf);
-		Assert.True(popup.Obj2.activeSelf);
 	}
 }

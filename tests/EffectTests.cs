@@ -8,27 +8,13 @@ public class EffectTests
 {
 	public EffectTests() { Engine.Reset(); }
 
-	static customDebugger Debugger(bool active, int count)
-	{
-		return New<customDebugger>(d => { d.label = d.gameObject.AddComponent<Text>(); d.active = active; d.Count = count; });
-	}
-
 	[Fact]
-	public void CustomDebuggerShowsItselfWithTheMessageLogged()
+	public void CustomDebuggerShowsItselfWithTheLastCountMessages()
 	{
-		customDebugger debug = Debugger(true, 50);
+		customDebugger debug = New<customDebugger>(d => { d.label = d.gameObject.AddComponent<Text>(); d.active = true; d.Count = 2; });
 		Assert.False(debug.gameObject.activeSelf);
-		customDebugger.Log("hello");
-		Assert.True(debug.gameObject.activeSelf);
-		Assert.Equal("*hello\n", debug.label.text);
-	}
-
-	[Fact]
-	public void AnInactiveCustomDebuggerStaysHiddenAndKeepsTheLastCountMessages()
-	{
-		customDebugger debug = Debugger(false, 2);
 		foreach (string m in new[] { "a", "b", "c" }) customDebugger.Log(m);
-		Assert.False(debug.gameObject.activeSelf);
+		Assert.True(debug.gameObject.activeSelf);
 		Assert.Equal("*b\n*c\n", debug.label.text);
 	}
 

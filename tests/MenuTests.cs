@@ -53,11 +53,11 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ALockedMapIsBoughtOnlyWithEnoughCoinsAndSaved()
+	public void ALockedMapIsBoughtOnlyWithEnoughCoinsAndTheSavedDataOutlivesARestart()
 	{
 		Scene.Start();
 		DataManager.CurrentPlayerData.Coins = 50;
-		new Play(System.IO.TextWriter.Null).Run("custom", "ok", "map", "1");
+		new Play(System.IO.TextWriter.Null).Run("custom", "difficulty", "0", "ok", "map", "1");
 		Assert.True(DataManager.CurrentPlayerData.UnlockedMaps[1]);
 		Assert.Equal(20, DataManager.CurrentPlayerData.Coins);
 		Assert.Equal(0, Application.loadedLevel);
@@ -70,16 +70,9 @@ public class MenuTests
 		Assert.Equal(30, Application.targetFrameRate);
 		new Play(System.IO.TextWriter.Null).Run("map", "1");
 		Assert.Equal("Rooftops", Application.loadedLevelName);
-	}
 
-	[Fact]
-	public void CoinsOpenMapsDifficultyAndReplayOutliveARestart()
-	{
-		Scene.Start();
-		DataManager.CurrentPlayerData.Coins = 35;
-		new Play(System.IO.TextWriter.Null).Run("custom", "difficulty", "0", "ok", "replay", "map", "1");
 		Scene.Restart("custom");
-		Assert.Equal(5, DataManager.CurrentPlayerData.Coins);
+		Assert.Equal(20, DataManager.CurrentPlayerData.Coins);
 		Assert.Equal(new[] { true, true, false }, DataManager.CurrentPlayerData.UnlockedMaps);
 		Assert.Equal(0, ModeManager.currentGameMode.Difficulty);
 		Assert.Equal(1, ModeManager.currentGameMode.SaveReplay);

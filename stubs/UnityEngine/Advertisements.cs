@@ -9,7 +9,6 @@ namespace UnityEngine.Advertisements
 		public static int shownCount;
 
 		public static bool IsReady() { return isInitialized; }
-		public static bool IsReady(string placementId) { return isInitialized; }
 		public static void Show() { Show(null); }
 
 		public static void Show(string placementId)

@@ -1,13 +1,13 @@
-// Stand-in for Unity's renderers, camera, audio, animation, GUI and settings: held state only, no drawing and no sound, for running the scripts headless.
+// Stand-in for Unity's Texture, renderers, camera, audio, animation, GUI, CanvasGroup, settings, Resources and PlayerPrefs: held state only, no drawing and no sound, for running the scripts headless.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { public Texture2D(int width, int height) { this.width = width; this.height = height; } }
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 	public class Sprite : Object { }
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 
 	public class Material : Object
 	{
@@ -50,23 +50,12 @@ namespace UnityEngine
 	{
 		public bool isPlaying;
 		public void Play(bool withChildren = true) { isPlaying = true; }
-		public void Stop(bool withChildren = true) { isPlaying = false; }
 	}
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f, orthographicSize = 5f;
 		public bool orthographic;
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in Object.FindObjectsOfType<Camera>())
-					if (c.enabled && c.tag == "MainCamera") return c;
-				return null;
-			}
-		}
 
 		// The ray through a screen point (pixels, origin bottom left); the centre looks along forward.
 		public Ray ScreenPointToRay(Vector3 position)
@@ -84,8 +73,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop, isPlaying;
+		public bool isPlaying;
 
 		public void Play() { isPlaying = true; }
 		public void PlayDelayed(float delay) { Play(); }
@@ -124,7 +112,7 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public string name;
-		public float time, speed = 1f, length = 1f, weight = 1f;
+		public float time;
 		public bool enabled;
 	}
 
@@ -154,14 +142,9 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public AnimationState CrossFadeQueued(string animation) { queued = animation; return this[animation]; }
-		public bool IsPlaying(string animation) { return current == animation; }
 	}
 
-	public class GUITexture : Behaviour
-	{
-		public Texture texture;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-	}
+	public class GUITexture : Behaviour { }
 
 	public class CanvasGroup : Component
 	{
@@ -201,8 +184,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		static T Get<T>(string key, T defaultValue) { object v; return values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void Save() { }
 		public static void DeleteAll() { values.Clear(); }
 	}
 

@@ -8,12 +8,9 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
 	public class Object
 	{
@@ -38,8 +35,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
@@ -76,13 +71,11 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{
 			get { return active && (_transform == null || _transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -104,7 +97,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
@@ -121,22 +113,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (GameObject go in GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToArray())
-				received |= Engine.Send(go, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
@@ -144,7 +124,6 @@ namespace UnityEngine
 			return Engine.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name); }
 	}
 
@@ -153,20 +132,12 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public bool CompareTag(string t) { return gameObject.tag == t; }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
 
 		/// <summary>Called on a fresh clone after its public fields were copied; stand-ins copy their private state here.</summary>
 		protected internal virtual void OnCloned(Component original, Func<Object, Object> remap) { }
@@ -224,23 +195,14 @@ namespace UnityEngine
 		{
 			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.methodName == methodName).ToArray()) Engine.Stop(c);
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.routine == routine).ToArray()) Engine.Stop(c);
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.Stop(routine); }
 		public void StopAllCoroutines()
 		{
 			foreach (var c in Engine.coroutines.Where(c => c.owner == this).ToArray()) Engine.Stop(c);
 		}
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -250,10 +212,7 @@ namespace UnityEngine
 
 		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -279,14 +238,7 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 worldPosition)
-		{
-			if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position);
-		}
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)

@@ -55,7 +55,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
-		internal static int SceneCount { get { return scenes.Count; } }
 		internal static string SceneName(int i) { return i >= 0 && i < scenes.Count ? scenes[i].Key : ""; }
 		internal static void RequestScene(int index) { pendingScene = index; }
 		internal static void RequestScene(string name) { pendingScene = scenes.FindIndex(s => s.Key == name); }
@@ -441,9 +440,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1;
 		public static int frameCount { get; private set; }
 
@@ -470,39 +466,31 @@ namespace UnityEngine
 		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, Mouse0, Mouse1, Mouse2
+		None, Escape, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
 	}
 
 	/// <summary>Input as the host feeds it: a key pressed before a frame is down during that frame only.</summary>
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
 
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return mouse[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		// host side
-		public static void Press(KeyCode key) { held.Add(key); down.Add(key); }
-		public static void Release(KeyCode key) { held.Remove(key); up.Add(key); }
+		public static void Press(KeyCode key) { down.Add(key); }
+		public static void Release(KeyCode key) { }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetMouseButton(int button, bool pressed)
 		{
@@ -512,19 +500,19 @@ namespace UnityEngine
 		}
 		internal static void EndFrame()
 		{
-			down.Clear(); up.Clear();
+			down.Clear();
 			for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
 		}
 		internal static void Reset()
 		{
-			EndFrame(); held.Clear(); axes.Clear();
+			EndFrame(); axes.Clear();
 			for (int i = 0; i < 3; i++) mouse[i] = false;
 			touches = new Touch[0];
 			mousePosition = Vector3.zero;
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+	public enum RuntimePlatform { OSXPlayer, Android, LinuxPlayer }
 
 	public static class Application
 	{
@@ -532,14 +520,11 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate = -1;
 		public static string persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-persistent");
-		public static bool isPlaying { get { return true; } }
 		public static int loadedLevel { get { return Engine.sceneIndex; } }
 		public static string loadedLevelName { get { return Engine.SceneName(Engine.sceneIndex); } }
-		public static int levelCount { get { return Engine.SceneCount; } }
 		/// <summary>Loads at the end of this frame, as Unity does.</summary>
 		public static void LoadLevel(string name) { Engine.RequestScene(name); }
 		public static void LoadLevel(int index) { Engine.RequestScene(index); }
-		public static void Quit() { }
 	}
 
 	public static class Debug
@@ -551,7 +536,6 @@ namespace UnityEngine
 			if (Engine.Echo) Console.Error.WriteLine(line);
 		}
 		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogException(Exception exception)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's math types (vectors, quaternions, colors, Mathf, Random, curves, layer masks), for running the scripts headless.
+// Stand-in for UnityEngine's math types (vectors, quaternions, colors, Rect, Ray, Mathf, Random, curves, layer masks), for running the scripts headless.
 using System;
 using System.Globalization;
 using SN = System.Numerics;
@@ -10,18 +10,12 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => MathF.Sqrt(sqrMagnitude);
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.999999E-11f;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -29,26 +23,20 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
 		public override int GetHashCode() => HashCode.Combine(x, y);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => MathF.Sqrt(sqrMagnitude);
 		public Vector3 normalized => Normalize(this);
-		public void Normalize() { this = Normalize(this); }
 		public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -71,7 +59,6 @@ namespace UnityEngine
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -100,11 +87,6 @@ namespace UnityEngine
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 
 		static Quaternion Norm(Quaternion q)
 		{
@@ -190,7 +172,6 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color red => new Color(1, 0, 0, 1);
@@ -209,7 +190,6 @@ namespace UnityEngine
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	public struct Rect
@@ -224,40 +204,19 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
 		public Vector3 origin { get => o; set => o = value; }
 		public Vector3 direction { get => d; set => d = value.normalized; }
-		public Vector3 GetPoint(float distance) => o + d * distance;
 	}
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
 		public static float Abs(float f) => MathF.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
-		public static float Min(float a, float b) => a < b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
-		public static float Min(params float[] v) => v.Length > 0 ? System.Linq.Enumerable.Min(v) : 0;
-		public static int Min(params int[] v) => v.Length > 0 ? System.Linq.Enumerable.Min(v) : 0;
-		public static float Max(params float[] v) => v.Length > 0 ? System.Linq.Enumerable.Max(v) : 0;
-		public static int Max(params int[] v) => v.Length > 0 ? System.Linq.Enumerable.Max(v) : 0;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		public static float Sin(float f) => MathF.Sin(f);
-		public static float Cos(float f) => MathF.Cos(f);
-		public static float Tan(float f) => MathF.Tan(f);
-		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Floor(float f) => MathF.Floor(f);
 		public static float Ceil(float f) => MathF.Ceiling(f);
-		public static float Round(float f) => MathF.Round(f);
 		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
@@ -279,7 +238,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -294,23 +252,10 @@ namespace UnityEngine
 			this.keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
 			Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
 		}
-		public int length => keys.Length;
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
 		{
 			float s = t1 != t0 ? (v1 - v0) / (t1 - t0) : 0;
 			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
-		}
-		public int AddKey(Keyframe k)
-		{
-			int i = 0;
-			while (i < keys.Length && keys[i].time < k.time) i++;
-			if (i < keys.Length && keys[i].time == k.time) return -1;
-			Keyframe[] n = new Keyframe[keys.Length + 1];
-			Array.Copy(keys, 0, n, 0, i);
-			n[i] = k;
-			Array.Copy(keys, i, n, i + 1, keys.Length - i);
-			keys = n;
-			return i;
 		}
 		public float Evaluate(float time)
 		{
@@ -348,13 +293,6 @@ namespace UnityEngine
 		public int value;
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int i) => new LayerMask { value = i };
-		public static int NameToLayer(string name)
-		{
-			if (string.IsNullOrEmpty(name)) return -1;
-			string[] n = Layers.LayerNames;
-			for (int i = 0; i < n.Length; i++) if (n[i] == name) return i;
-			return -1;
-		}
 		public static string LayerToName(int layer) => layer >= 0 && layer < Layers.LayerNames.Length ? Layers.LayerNames[layer] ?? "" : "";
 	}
 }

@@ -173,7 +173,6 @@ public class Play
 	{
 		Input.Press(key);
 		Engine.RunFrames(1);
-		Input.Release(key);
 	}
 
 	/// <summary>Runs the seconds, showing the screen each second.</summary>

@@ -490,7 +490,6 @@ namespace UnityEngine
 
 		// host side
 		public static void Press(KeyCode key) { down.Add(key); }
-		public static void Release(KeyCode key) { }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetMouseButton(int button, bool pressed)
 		{

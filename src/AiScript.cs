@@ -161,7 +161,8 @@ public class AiScript : CharacterScript
         // Re-Enable Collider
         GetComponent<Collider>().enabled = true;
 
-        // Re-Start all coroutines
+        // Re-Start all coroutines; a weapon loop still in its pause from before the death ends here.
+        StopCoroutine("weaponUpdate");
         StartCoroutine("customUpdate");
         WEAPmanager.OnSpawned();
         myAnimator.Play("NoTarget");
@@ -180,6 +181,8 @@ public class AiScript : CharacterScript
     void GetHighestPriorityWeapon()
     {
 
+        // The weapon left behind lets go of its trigger; the burst presses the chosen one.
+        currentWeapon.TriggerPressed = false;
         // Starting at 0 means a weapon qualifies only with ammo and a priority above 0.
         int highest = 0;
         WeaponScript highest_wep = null;
@@ -198,14 +201,14 @@ public class AiScript : CharacterScript
         if (highest == 0)
         {
             // All weapons have no ammo - default weapon will be ued
+            currentWeapon = WEAPmanager.Weapons[0];
         }
         else if (highest_wep != null)
         {
             currentWeapon = highest_wep;
         }
 
-        // If nothing qualified, the current weapon is kept and shown again, even if the loop just
-        // hid it.
+        // The chosen weapon is shown again, even if the loop just hid it.
         currentWeapon.gameObject.SetActive(true);
     }
 
@@ -328,9 +331,11 @@ public class AiScript : CharacterScript
                     AttackTime = Time.time + Random.Range(AttackDurationRange.x, AttackDurationRange.y);
 
                     // The trigger is held every frame for the burst length. The burst stops early
-                    // on death or loss of sight.
+                    // on death or loss of sight; a sight check that meets anything else lowers
+                    // CanSeeTarget here too.
                     while (Time.time < AttackTime)
                     {
+                        if (SightHit.collider != null && LayerMask.LayerToName(SightHit.collider.gameObject.layer) != "Player" && LayerMask.LayerToName(SightHit.collider.gameObject.layer) != "AI") CanSeeTarget -= Time.deltaTime;
                         if (myHealth <= 0 || CanSeeTarget <= 0) break;
                         currentWeapon.TriggerPressed = true;
                         yield return null;

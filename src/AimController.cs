@@ -70,6 +70,7 @@ public class AimController : MonoBehaviour
             return;
 
         Quaternion LastQuat = GlobalVals.CamTrans.rotation;
+        angle = Vector3.Angle(GlobalVals.CamTrans.forward, target.position - GlobalVals.CamTrans.position);
 
 
         // Easier Assist
@@ -103,6 +104,8 @@ public class AimController : MonoBehaviour
         {
             // Check Targets
             Transform target = GlobalVals.aimAssist_potentialTargets[i - 1].trans;
+            // A destroyed target still listed (only one is dropped a frame) is passed over.
+            if (target == null) continue;
             Vector3 TargetPos = target.position - GlobalVals.CamTrans.position;
             Quaternion vecQuaternion = Quaternion.FromToRotation(TargetPos, cameraForward);
 

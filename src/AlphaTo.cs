@@ -52,8 +52,9 @@ public class AlphaTo : MonoBehaviour
     IEnumerator Fade()
     {
         playing = true;
-        // The delay uses scaled time even when ignoreTimescale is set.
-        yield return new WaitForSeconds(Delay);
+        // With ignoreTimescale the delay also runs on customTime, so it ends while Time.timeScale is zero.
+        if (ignoreTimescale) for (float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
+        else yield return new WaitForSeconds(Delay);
         float Perc = 0;
 
         float scale = 0;
@@ -80,12 +81,14 @@ public class AlphaTo : MonoBehaviour
             // Disabling the component lets the next OnEnable replay the fade.
             this.enabled = false;
         }
-        playing = false;
+        // A looping fade has already set playing for its next pass.
+        if (!loop) playing = false;
     }
     IEnumerator RewindFade()
     {
         playing = true;
-        yield return new WaitForSeconds(Delay);
+        if (ignoreTimescale) for (float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
+        else yield return new WaitForSeconds(Delay);
         // Walks the curve backwards from Duration to 0, ending near From.
         float Perc = Duration;
 
@@ -111,6 +114,6 @@ public class AlphaTo : MonoBehaviour
         {
             this.enabled = false;
         }
-        playing = false;
+        if (!loop) playing = false;
     }
 }

@@ -128,7 +128,7 @@ public class CharacterScript : Photon.MonoBehaviour
 		
 		myHealth -= dmg;
 		if (isNetLocal) GAMEmanager.LocalPlayer.myHealth = myHealth;
-		if (myHealth <= 0.0f && isNetLocal)
+		if (myHealth <= 0.0f && isNetLocal && LastAttacker != null)
 		LastAttacker.myPhotonview.RPC("OnRemoteKillConfirmed",LastAttacker.myPhotonview.owner,myPhotonview.viewID);
 	}
 	
@@ -248,7 +248,7 @@ public class CharacterScript : Photon.MonoBehaviour
 		if (!isBOT && !isNetRemote)
 		{
 			//###### MAKE THIRD CAM TARGET THE DUDE WHO KILLED ME ######
-			MouseLook.lastTarget = LastAttacker.myTrans;
+			if (LastAttacker != null) MouseLook.lastTarget = LastAttacker.myTrans;
 		}
 		else
 		if (isNetRemote || myRenderers[0].isVisible || !isBOT)

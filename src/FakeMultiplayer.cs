@@ -100,8 +100,10 @@ public class FakeMultiplayer : MonoBehaviour {
 				Connected = true;
 				
 				ModeManager.currentGameMode.Combatants[0] = ModeManager.customGameMode.Combatants[0];
-				for(int i=1 ;i<Random.Range(2,ModeManager.currentGameMode.Combatants.Length+1);i++)
-				ModeManager.currentGameMode.Combatants[i] = menuMain.self.AllCombatants[Random.Range(0,menuMain.self.AllCombatants.Length)];
+				// The number of seats filled is drawn once; the seats past it are left empty.
+				int seats = Random.Range(2,ModeManager.currentGameMode.Combatants.Length+1);
+				for(int i=1 ;i<ModeManager.currentGameMode.Combatants.Length;i++)
+				ModeManager.currentGameMode.Combatants[i] = i < seats ? menuMain.self.AllCombatants[Random.Range(0,menuMain.self.AllCombatants.Length)] : null;
 				ModeManager.currentGameMode.Difficulty = Diff.HEAVY;// crazy!!
 				ModeManager.currentGameMode.map = MapManager.self.AllMaps[Random.Range(0,MapManager.self.AllMaps.Length)];
 				DataManager.CurrentPlayerData.StartWeapon = 1; //single pistol!

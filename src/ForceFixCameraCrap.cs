@@ -7,11 +7,14 @@ public class ForceFixCameraCrap : MonoBehaviour
 	
 	IEnumerator Start()
 	{
+		// Nudges the views down one frame and back up the next, so they keep their size.
+		float nudge = 0.1f;
 		while(true)
 		{
-		  CamNorm.fieldOfView-=0.1f;
-		  CamWeap.fieldOfView-=0.1f;
-		  CamGUI.orthographicSize-=0.1f;
+		  CamNorm.fieldOfView-=nudge;
+		  CamWeap.fieldOfView-=nudge;
+		  CamGUI.orthographicSize-=nudge;
+		  nudge = -nudge;
 		  yield return null;
 		}
 	}

@@ -321,12 +321,12 @@ public class GameManager : MonoBehaviour
 			int i = 0;
 			while(i < AllPlayers.Count)
 			{
-				// When an entry is removed the index still advances, so an entry right after a
-				// removed one is not checked in this pass.
+				// The index advances only past an entry that stays, so adjacent removed entries are all
+				// checked.
 				if(AllPlayers[i] == null)
 					AllPlayers.Remove(AllPlayers[i]);
-				
-				i++;
+				else
+					i++;
 			}
 		}
 
@@ -467,7 +467,7 @@ public class GameManager : MonoBehaviour
 		AvatarScript.myNavAgent.enabled = false;
 
 		AvatarScript.myAnimator.applyRootMotion = false;
-		if(!AllPlayers[0].isBOT)
+		if(!AllPlayers[0].isBOT && !AllPlayers[0].isNetRemote)
 		{
 			//Wins
 			// Victory is yours!
@@ -561,7 +561,7 @@ public class GameManager : MonoBehaviour
 		myHealthBAR.fillAmount = LocalPlayer.myHealth*0.01f;
 
 		// ESC Button Check;
-		if(Input.GetKeyDown(KeyCode.Escape) && GlobalVals.currentGameState != GameState.GAME_PAUSED)
+		if(Input.GetKeyDown(KeyCode.Escape) && GlobalVals.currentGameState == GameState.GAME_PLAYING)
 		{
 			OnPauseRequest();
 		}
@@ -685,11 +685,12 @@ public class GameManager : MonoBehaviour
 	{
 		for(int a = 0;a < AllPlayers.Count;a++)
 		{
-			if(AllPlayers[a].myPhotonview.owner == player  || AllPlayers[a] == null)
+			if(AllPlayers[a] == null || AllPlayers[a].myPhotonview.owner == player)
 			{
-				// Removing at index a shifts the rest down, so the entry that moves into slot a is
-				// skipped on this pass.
+				// Removing at index a shifts the rest down, so a is stepped back to check the entry
+				// that moves into slot a.
 				AllPlayers.Remove(AllPlayers[a]);
+				a--;
 			}
 		}
 	}

@@ -36,7 +36,9 @@ public class MoveTo : MonoBehaviour
 	
 	public IEnumerator Move()
 	{
-		yield return new WaitForSeconds(Delay);
+		// With ignoreTimescale the delay also runs on customTime, so it ends while Time.timeScale is zero.
+		if(ignoreTimescale) for(float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
+		else yield return new WaitForSeconds(Delay);
 		var Perc = 0.0f;
 		var scale = 0.0f;
 

@@ -46,7 +46,9 @@ public class ScaleTo : MonoBehaviour {
     }
 
     IEnumerator Scale() {
-        yield return new WaitForSeconds(Delay);
+        // With ignoreTimescale the delay also runs on customTime, so it ends while Time.timeScale is zero.
+        if (ignoreTimescale) for (float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
+        else yield return new WaitForSeconds(Delay);
         _lerpStartTime = Time.time;
         var Perc = 0.0f;
         var scale = 0.0f;
@@ -73,7 +75,8 @@ public class ScaleTo : MonoBehaviour {
     }
 
     IEnumerator RewindScale() {
-        yield return new WaitForSeconds(Delay);
+        if (ignoreTimescale) for (float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
+        else yield return new WaitForSeconds(Delay);
         _lerpStartTime = Time.time;
         var Perc = this.Duration;
         var scale = 0.0f;

@@ -33,13 +33,12 @@ public class SpinFor : MonoBehaviour
 		var accel = 0.0f;
 		var accelPerc = 0.0f;
 
-        while ((Perc < Duration) || (this.loop)) {
+        while ((Perc < 1.0f) || (this.loop)) {
 			var timeSinceStarted = Time.time - _lerpStartTime;
 			Perc = timeSinceStarted / Duration;
 			
-			// With AccelDuration 0 this divides by zero and gives infinity, so accel jumps to 1 on
-			// the first frame.
-			accelPerc = timeSinceStarted / AccelDuration;
+			// With AccelDuration 0 there is no easing: accel jumps to 1 on the first frame.
+			accelPerc = AccelDuration > 0 ? timeSinceStarted / AccelDuration : 1.0f;
 			accel = Mathf.MoveTowards(accel, 1.0f, accelPerc);
 			
 			// Adds to Euler angles every frame, so any spin that is not around a single axis can

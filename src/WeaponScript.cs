@@ -115,8 +115,8 @@ public class WeaponScript : MonoBehaviour {
 		for(int i=0;i<BulletsPerShot;i++)
 		{
 			// Spread adds an independent random offset in [-_accuracy, _accuracy] to each axis of
-			// the owner's forward. Until customUpdate has set _accuracy it is zero, so remote
-			// shots fly straight.
+			// the owner's forward. customUpdate stops before it sets _accuracy for a remote owner,
+			// so it is zero and remote shots fly straight.
 			Vector3 Angle = myOwner.myTrans.forward + (new Vector3(Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy)));
 			
 			
@@ -146,8 +146,9 @@ public class WeaponScript : MonoBehaviour {
 						lineRenderer.enabled = true;
 						lineColor = Color.white;
 						
-						lineRenderer.SetPosition(0,MyMuzzle.transform.position);
-						lineRenderer.SetPosition(1,ShotHitInfo.point);
+						// Update draws the tracer from these, as for the player's shot.
+						lineEndPos = MyMuzzle.transform.position;
+						lineStartPos = ShotHitInfo.point;
 					}
 					CreateImpactEffect(ShotCollider,false); 
 				}
@@ -281,8 +282,9 @@ public class WeaponScript : MonoBehaviour {
 						lineRenderer.enabled = true;
 						lineColor = Color.white;
 						
-						lineRenderer.SetPosition(0,MyMuzzle.transform.position);
-						lineRenderer.SetPosition(1,ShotHitInfo.point);
+						// Update draws the tracer from these, as for the player's shot.
+						lineEndPos = MyMuzzle.transform.position;
+						lineStartPos = ShotHitInfo.point;
 					}
 					CreateImpactEffect(ShotCollider,true);
 				}
@@ -315,10 +317,14 @@ public class WeaponScript : MonoBehaviour {
 					myOwner.myNetScript.CurrentWeaponID = (int)Type;
             }
 			else if(!myOwner.isBOT)
-				StopCoroutine("customUpdate");
+			{	StopCoroutine("customUpdate");
+				yield break; // a stop from inside takes effect only at the next yield
+			}
 		}
 		else
-			StopCoroutine("customUpdate");
+		{	StopCoroutine("customUpdate");
+			yield break;
+		}
 
 		if(!myOwner.isBOT && CanSnipe)
 		{

@@ -6,7 +6,7 @@ using UnityEngine;
 public class customJoyStick : MonoBehaviour
 {
 	static customJoyStick[] joysticks;         // A static collection of all joysticks
-	private int rightFingerID, leftFingerID;
+	private int rightFingerID = -1, leftFingerID = -1;
 	public GUITexture moveOutline;
 
 	public GUITexture movePad;

@@ -72,6 +72,7 @@ public class netScript_avatar : CharacterScript {
 		GameObject netweap_origin = new GameObject ("net_fire_point");
         netweap_origin.transform.SetParent(transform);
         netweap_origin.transform.localPosition = new Vector3(0, 0.8415636f, 0);
+		if (BulletOrigin == null) BulletOrigin = netweap_origin.transform;
 		
 		icon 						= scAI.icon;  
 		sfx_Deaths 					= scAI.sfx_Deaths;

@@ -150,7 +150,8 @@ public class touchButtons : MonoBehaviour {
             }
         }
 
-        if (Application.isEditor)
+        // The mouse is read wherever Update reads it, so its release clears the keys there too.
+        if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.OSXPlayer)
         {
             if (Input.GetMouseButtonUp(0))
             {

@@ -100,6 +100,8 @@ public class ControlTests
 		Play play = Scene.Start("phone", "custom", "difficulty", "0", "ok", "map", "0");
 		GameManager gm = GameManager.self;
 		Transform me = gm.LocalPlayer.myTrans;
+		me.position = At("MagnumPickup");
+		Engine.RunFrames(2);
 		Vector3 start = me.position;
 		float yaw = me.eulerAngles.y;
 		play.Run("stick", "1");
@@ -111,7 +113,6 @@ public class ControlTests
 		play.Run("fight", "1");
 		Assert.True(gm.LocalPlayer.currentWeapon.ammoClip < ammo);
 
-		me.position = At("MagnumPickup");
 		play.Run("weapon", "3");
 		Assert.True(ControlManager.self.hudObjectSnipe.activeSelf);
 		play.Run("snipe");
@@ -167,5 +168,12 @@ public class ControlTests
 		Input.SetAxis("Mouse X", 0.2f);
 		Engine.RunFrames(30);
 		Assert.True(Vector3.Angle(view.forward, king.myTrans.position - view.position) < 1);
+
+		// A listed target 40 degrees off the crosshair is past the assist's angle: no pull.
+		view.localRotation = Quaternion.identity;
+		king.myTrans.position = me.position + Quaternion.Euler(0, 40, 0) * me.forward * 8;
+		GlobalVals.aimAssist_potentialTargets.Add(new aimAssist_target(king.myTrans, Time.time + 10));
+		Engine.RunFrames(30);
+		Assert.True(Vector3.Angle(view.forward, king.myTrans.position - view.position) > 30);
 	}
 }

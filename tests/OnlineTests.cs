@@ -61,9 +61,16 @@ public class OnlineTests
 	public void ARemoteAvatarReadsMovementWeaponHealthAndKillsInOrder()
 	{
 		StartInRoom();
+		// Bob's fighter has no bullet origin of its own: his avatar makes one.
+		PhotonNetwork.PrefabPool["NetPlayer"].GetComponent<AiScript>().BulletOrigin = null;
 		netScript_avatar bob = Bob();
 		Assert.True(bob.isNetRemote);
 		Assert.Equal("Bob", bob.transform.Find("Bob").name);
+		bob.myPhotonview.RPC("OnFireWeapon", PhotonNetwork.player);
+		// The user snipes with the magnum; Bob's magnum coming out below leaves the scope alone.
+		me.AllWeapons[(int)WeaponType.Magnum].ammoClip = 12;
+		new Play(TextWriter.Null).Run("weapon", "3", "snipe");
+		Assert.True(ControlManager.self.hudObjectSnipe.activeSelf);
 		Input.SetAxis("Horizontal", 0.5f);
 		mine.CurrentWeaponID = 2;
 		me.myHealth = 70;
@@ -74,6 +81,7 @@ public class OnlineTests
 		Assert.Equal((70f, 3), (bob.myHealth, bob.myKills));
 		Assert.Equal(WeaponType.Magnum, bob.currentWeapon.Type);
 		Assert.Equal(new[] { false, false, true, false }, bob.WEAPmanager.Weapons.Select(w => w.gameObject.activeSelf));
+		Assert.True(ControlManager.self.hudObjectSnipe.activeSelf);
 
 		mine.CurrentWeaponID = 9;
 		PhotonView.HostSerialize(mine.myPhotonview, bob.myPhotonview);
@@ -135,6 +143,17 @@ public class OnlineTests
 		Engine.RunFrames(1);
 		Assert.Contains(("GetGameOVer", "OthersBuffered"), PhotonView.sent);
 		Assert.Equal(GameState.GAME_ENDING, GlobalVals.currentGameState);
+	}
+
+	[Fact]
+	public void WhenARemotePlayerReachesTheGoalHeIsTheWinnerHere()
+	{
+		StartInRoom();
+		netScript_avatar bob = Bob();
+		bob.myKills = ModeManager.currentGameMode.GoalScore;
+		bob.myPhotonview.RPC("GetGameOVer", PhotonNetwork.player);
+		Engine.RunSeconds(20);
+		Assert.Equal("Bob Wins !", GameManager.self.UIL_Winner.text);
 	}
 
 	[Fact]

@@ -30,7 +30,10 @@ public class RuleTests
 		GameManager gm = GameManager.self;
 		Scene.Bot(Abilities.KingOfCards).myKills = 20;
 		gm.StartCoroutine("DoGameOver");
+		Engine.RunSeconds(1);
+		Input.Press(KeyCode.Escape);
 		Engine.RunSeconds(20);
+		Assert.Equal(1, Time.timeScale);
 		Assert.Equal("0", gm.coins_victory.text);
 		Assert.Equal("King Wins !", gm.UIL_Winner.text);
 	}
@@ -125,6 +128,33 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ABotsBurstEndsWhenItsSightIsBlockedAndARespawnedBotFiresFromOneLoop()
+	{
+		Scene.Start("custom", "remove", "2", "remove", "3", "ok", "map", "0");
+		GameManager gm = GameManager.self;
+		gm.StopAllCoroutines(); // no sight checks: the test sets what the bot sees
+		AiScript king = Scene.Bot(Abilities.KingOfCards);
+		gm.LocalPlayer.myHealth = 10000;
+		king.SightHit.collider = gm.LocalPlayer.myCollider;
+		Scene.Until(() => king.currentWeapon.TriggerPressed);
+		king.SightHit.collider = new GameObject("wall").AddComponent<SphereCollider>();
+		Engine.RunSeconds(0.2f);
+		Assert.False(king.currentWeapon.TriggerPressed);
+
+		// Killed in a burst, the bot respawns 2 s later, before its 3 s pause ends; half-second bursts.
+		king.AttackDelayRange = new Vector2(3, 3);
+		king.AttackDurationRange = new Vector2(0.5f, 0.5f);
+		king.SightHit.collider = gm.LocalPlayer.myCollider;
+		Scene.Until(() => king.currentWeapon.TriggerPressed);
+		king.myHealth = 0;
+		Engine.RunFrames(1);
+		Scene.Until(() => king.myHealth > 0);
+		king.currentTarget = gm.LocalPlayer;
+		Engine.RunSeconds(1.2f);
+		Assert.False(king.currentWeapon.TriggerPressed);
+	}
+
+	[Fact]
 	public void BotsTakeTheLoadedWeaponOfHighestPriority()
 	{
 		Scene.Start("custom", "ok", "map", "0");
@@ -132,8 +162,11 @@ public class RuleTests
 		WeaponScript[] weapons = bot.WEAPmanager.Weapons;
 		weapons[(int)WeaponType.Club].ammoClip = 3;
 		weapons[(int)WeaponType.Magnum].ammoClip = 6;
+		WeaponScript held = bot.currentWeapon;
+		held.TriggerPressed = true;
 		bot.SendMessage("GetHighestPriorityWeapon");
 		Assert.Equal(WeaponType.Magnum, bot.currentWeapon.Type);
+		Assert.False(held.TriggerPressed);
 		Assert.Equal(new[] { WeaponType.Magnum }, weapons.Skip(1).Where(w => w.gameObject.activeSelf).Select(w => w.Type).ToArray());
 		weapons[(int)WeaponType.Magnum].ammoClip = 0;
 		bot.SendMessage("GetHighestPriorityWeapon");
@@ -141,6 +174,6 @@ public class RuleTests
 		weapons[(int)WeaponType.Club].ammoClip = 0;
 		weapons[(int)WeaponType.Pistol].ammoClip = 0;
 		bot.SendMessage("GetHighestPriorityWeapon");
-		Assert.Equal(WeaponType.Club, bot.currentWeapon.Type);
+		Assert.Equal(WeaponType.Fist, bot.currentWeapon.Type);
 	}
 }

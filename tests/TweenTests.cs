@@ -10,7 +10,7 @@ public class TweenTests
 {
 	public TweenTests() { Engine.Reset(); }
 
-	static MoveTo NewMove(bool ignoreTimescale)
+	static MoveTo NewMove(bool ignoreTimescale, float delay = 0)
 	{
 		return New<MoveTo>(move =>
 		{
@@ -18,6 +18,7 @@ public class TweenTests
 			move.To = new Vector3(10, 0, 0);
 			move.Duration = 1;
 			move.ignoreTimescale = ignoreTimescale;
+			move.Delay = delay;
 		});
 	}
 
@@ -37,12 +38,16 @@ public class TweenTests
 	{
 		var frozen = NewMove(false);
 		var running = NewMove(true);
-		var alpha = New<AlphaTo>(t => { t.To = 1; t.ignoreTimescale = true; });
+		var delayed = NewMove(true, 0.5f);
+		var alpha = New<AlphaTo>(t => { t.To = 1; t.ignoreTimescale = true; t.Delay = 0.5f; });
+		var scale = New<ScaleTo>(t => { t.EndScale = Vector3.one * 2; t.autoReset = false; t.ignoreTimescale = true; t.Delay = 0.5f; });
 		Time.timeScale = 0;
-		Engine.RunSeconds(1.2f);
+		Engine.RunSeconds(1.6f);
 		Assert.Equal(0f, frozen.transform.localPosition.x);
 		Assert.Equal(10f, running.transform.localPosition.x, 3);
+		Assert.Equal(10f, delayed.transform.localPosition.x, 3);
 		Assert.Equal(1f, alpha.GetComponent<CanvasGroup>().alpha);
+		Assert.Equal(2f, scale.transform.localScale.x);
 	}
 
 	[Fact]
@@ -196,11 +201,15 @@ public class TweenTests
 	{
 		var spin = New<SpinFor>(t => { t.AccelDuration = 0.5f; t.SpinSpeed = new Vector3(0, 90, 0); });
 		var loop = New<SpinFor>(t => { t.loop = true; t.AccelDuration = 0.5f; });
+		var steady = New<SpinFor>(t => { t.Duration = 2; t.SpinSpeed = new Vector3(0, 90, 0); });
 		Engine.RunSeconds(0.9f);
 		Assert.InRange(spin.transform.localEulerAngles.y, 70, 81);
+		Assert.Equal(81, steady.transform.localEulerAngles.y, 0);
 		Engine.RunSeconds(0.2f);
 		Assert.False(spin.enabled);
 		Assert.True(loop.enabled);
+		Engine.RunSeconds(1);
+		Assert.False(steady.enabled);
 	}
 
 	[Fact]
@@ -217,8 +226,12 @@ public class TweenTests
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(60, rotate.transform.eulerAngles.y, 1);
 		Assert.True(flow.GetComponent<Renderer>().material.mainTextureOffset == new Vector2(0.05f, -0.05f));
-		Assert.Equal(57.5f, fix.CamNorm.fieldOfView, 3);
-		Assert.Equal(2.5f, fix.CamGUI.orthographicSize, 3);
+		// The views are nudged down and back up on alternate frames: they keep their size.
+		Assert.Equal(59.9f, fix.CamNorm.fieldOfView, 3);
+		Assert.Equal(4.9f, fix.CamGUI.orthographicSize, 3);
+		Engine.RunFrames(1);
+		Assert.Equal(60f, fix.CamNorm.fieldOfView, 3);
+		Assert.Equal(5f, fix.CamGUI.orthographicSize, 3);
 	}
 
 	[Fact]

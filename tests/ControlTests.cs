@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The HUD, pause and the controls as the user plays them (jobs 6, 7 and 9), then their rules.
+// The HUD, pause and the controls as the user plays them, then their rules.
 public class ControlTests
 {
 	static Vector3 At(string name) { return GameObject.Find(name).transform.position; }

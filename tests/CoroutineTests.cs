@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Coroutines of the first commit: stopped by name from inside.
+// Coroutines stopped by name from inside.
 public class CoroutineTests
 {
 	public CoroutineTests() { Engine.Reset(); }

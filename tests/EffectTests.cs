@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TweenTests;
 
-// Debug overlays (job 13), then the mode labels and the reward popup (job 14).
+// Debug overlays, then the mode labels and the reward popup.
 public class EffectTests
 {
 	public EffectTests() { Engine.Reset(); }

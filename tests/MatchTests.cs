@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// The offline match as the user plays it from the main menu (jobs 3, 4, 5 and 8).
+// The offline match as the user plays it from the main menu.
 public class MatchTests
 {
 	[Fact]

@@ -6,7 +6,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The menus, the saved data and the fake online match (jobs 1, 2, 10 and 15).
+// The menus, the saved data and the fake online match.
 public class MenuTests
 {
 	static string[] Seats()

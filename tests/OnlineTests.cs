@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Photon online match (job 11): the program in a room on the stand-in, and a remote player through its host side.
+// The Photon online match: the program in a room on the stand-in, and a remote player through its host side.
 public class OnlineTests
 {
 	PlayerScript me;

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Tweens and effects of the first commit running on the stand-in's frames of simulated time (job 12).
+// Tweens and effects running on the stand-in's frames of simulated time.
 public class TweenTests
 {
 	public TweenTests() { Engine.Reset(); }

@@ -459,8 +459,6 @@ public class AiScript : CharacterScript
         StartCoroutine("weaponUpdate");
         StartCoroutine("objectiveUpdate");
 
-        float Horizontal = 0;
-        float Vertical = 0;
         // The weapon and objective loops, and this first pickup search, start only once the match
         // is GAME_PLAYING. This also applies after each respawn.
         currentDestination = Grab_Objective(pickupType.Weapon);

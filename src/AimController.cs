@@ -10,7 +10,6 @@ public class AimController : MonoBehaviour
     public LayerMask AimAssistCollisionMask;
     public RaycastHit playerToWorldCheck;
     float angle;
-    Quaternion tmpQuat;
     public Transform horizontalHanldler;
 
     // Use this for initialization
@@ -69,7 +68,6 @@ public class AimController : MonoBehaviour
         if (!target || target == GlobalVals.CamTrans)
             return;
 
-        Quaternion LastQuat = GlobalVals.CamTrans.rotation;
         angle = Vector3.Angle(GlobalVals.CamTrans.forward, target.position - GlobalVals.CamTrans.position);
 
 

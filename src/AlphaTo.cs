@@ -57,7 +57,6 @@ public class AlphaTo : MonoBehaviour
         else yield return new WaitForSeconds(Delay);
         float Perc = 0;
 
-        float scale = 0;
         // The last step can overshoot Duration, so Curve is evaluated slightly past 1.
         while (Perc < Duration)
         {
@@ -92,7 +91,6 @@ public class AlphaTo : MonoBehaviour
         // Walks the curve backwards from Duration to 0, ending near From.
         float Perc = Duration;
 
-        float scale = 0;
         while (Perc > 0)
         {
             if (ignoreTimescale)

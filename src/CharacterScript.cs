@@ -75,8 +75,7 @@ public class CharacterScript : Photon.MonoBehaviour
 		myCollider = (Collider)GetComponent(typeof(Collider));
 		myAudio = (AudioSource) GetComponent(typeof(AudioSource));
 		
-		GameObject gfx_tmp = GameObject.FindGameObjectWithTag("GameController");
-		GAMEmanager = gfx_tmp.GetComponent<GameManager>();
+		GAMEmanager = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameManager>();
 		
 		if (ModeManager.currentGameMode.type != GameType.Monsters || !isBOT)
 		if (!isNetLocal || !PhotonNetwork.inRoom) GAMEmanager.AllPlayers.Add(this);

@@ -38,8 +38,6 @@ public class CurveTo : MonoBehaviour {
         float Perc = 0;
         Vector3 endPos = Vector3.zero;
 
-        float curveX = 0;
-        float curveY = 0;
         while (Perc < 1)
         {
             float timeSinceStarted = Time.time - _lerpStartTime;

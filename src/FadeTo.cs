@@ -60,7 +60,6 @@ public class FadeTo : MonoBehaviour {
     IEnumerator Fade() {
         yield return new WaitForSeconds(Delay);
         var Perc = 0.0f;
-        var scale = 0.0f;
         while (Perc < Duration) {
             Perc += Time.deltaTime;
             image.color = Color.Lerp(From, To, Curve.Evaluate(Perc / Duration));
@@ -81,7 +80,6 @@ public class FadeTo : MonoBehaviour {
     IEnumerator RewindFade() {
         yield return new WaitForSeconds(Delay);
         var Perc = this.Duration;
-        var scale = 0.0f;
         while (Perc > 0.0f) {
             Perc -= Time.deltaTime;
             image.color = Color.Lerp(From, To, Curve.Evaluate(Perc / Duration));

@@ -43,7 +43,6 @@ public class FillTo : MonoBehaviour {
 	{
         yield return new WaitForSeconds(Delay);
         var Perc = 0.0f;
-        var scale = 0.0f;
         while (Perc < Duration)
         {
             Perc += Time.deltaTime;
@@ -58,7 +57,6 @@ public class FillTo : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(Delay);
 		var Perc = this.Duration;
-		var scale = 0.0f;
         while (Perc > 0.0f)
         {
             Perc -= Time.deltaTime;

@@ -306,9 +306,7 @@ public class GameManager : MonoBehaviour
 
 
 		//Send Message to Clear
-		GameObject[] temp = FindObjectsOfType<GameObject>();
-
-		foreach(GameObject go in temp)
+		foreach(GameObject go in FindObjectsOfType<GameObject>())
 		{
 			// Every GameObject in the scene gets OnGameOver; objects without a handler are
 			// ignored.

@@ -40,7 +40,6 @@ public class MoveTo : MonoBehaviour
 		if(ignoreTimescale) for(float waited = 0; waited < Delay; waited += customTime.deltaTime) yield return null;
 		else yield return new WaitForSeconds(Delay);
 		var Perc = 0.0f;
-		var scale = 0.0f;
 
 		while (Perc < Duration)
         {
@@ -66,7 +65,6 @@ public class MoveTo : MonoBehaviour
 	IEnumerator RewindMove()
 	{
 		var Perc = this.Duration;
-		var scale = 0.0f;
 		while (Perc > 0.0f)
         {
 			if(ignoreTimescale)

@@ -60,7 +60,6 @@ public class RotateTo : MonoBehaviour
 	{
 		yield return new WaitForSeconds(Delay);
 		var Perc = 0.0f;
-		var scale = 0.0f;
 		while (Perc < Duration) 
 		{
 			Perc += Time.deltaTime;
@@ -78,7 +77,6 @@ public class RotateTo : MonoBehaviour
 	{
 		yield return new WaitForSeconds(Delay);
 		var Perc = this.Duration;
-		var scale = 0.0f;
 		while (Perc > 0.0f) 
 		{
 			Perc -= Time.deltaTime;

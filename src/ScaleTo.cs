@@ -51,7 +51,6 @@ public class ScaleTo : MonoBehaviour {
         else yield return new WaitForSeconds(Delay);
         _lerpStartTime = Time.time;
         var Perc = 0.0f;
-        var scale = 0.0f;
         while (Perc < Duration) {
             if (ignoreTimescale)
                 Perc += customTime.deltaTime;
@@ -79,7 +78,6 @@ public class ScaleTo : MonoBehaviour {
         else yield return new WaitForSeconds(Delay);
         _lerpStartTime = Time.time;
         var Perc = this.Duration;
-        var scale = 0.0f;
         while (Perc > 0.0f) {
             if (ignoreTimescale)
                 Perc -= customTime.deltaTime;

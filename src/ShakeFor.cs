@@ -40,7 +40,6 @@ public class ShakeFor : MonoBehaviour
 	IEnumerator Shake()
 	{
 		var Perc = this.Duration;
-		var scale = 0.0f;
 		while (Perc > 0.0f) 
 		{
 			transform.localPosition = this.StartPos + Random.insideUnitSphere * Amplitude;

@@ -29,7 +29,6 @@ public class SpinFor : MonoBehaviour
 	IEnumerator Spin()
 	{
 		var Perc = 0.0f;
-		var scale = 0.0f;
 		var accel = 0.0f;
 		var accelPerc = 0.0f;
 

@@ -92,7 +92,7 @@ public class WeaponScript : MonoBehaviour {
 	
 	void CreateImpactEffect(Collider ShotCollider, Boolean DealDamage){
 		if(ShotCollider.CompareTag("Blood") || ShotCollider.CompareTag("Player")){
-			GameObject lastImpactFX = (GameObject)Instantiate(impactFX_Blood,ShotHitInfo.point,Quaternion.LookRotation(ShotHitInfo.normal));
+			Instantiate(impactFX_Blood,ShotHitInfo.point,Quaternion.LookRotation(ShotHitInfo.normal));
 			if(DealDamage){
 				CharacterScript sc = ShotHitInfo.transform.GetComponent<CharacterScript>();
 				sc.takeDamage(myOwner, weaponDamage);

@@ -160,7 +160,6 @@ public class netScript_avatar : CharacterScript {
         yield return new WaitForEndOfFrame();
 
         int stamp_weapID = -1;
-        float stamp_Health = 100;
 
 
         while (true)

@@ -226,7 +226,7 @@ public class AiScript : CharacterScript
         int objects_found = 0;
         itemOfInterest found_object = null;
 
-        Collider[] itemsFound = Physics.OverlapSphere(myTrans.position, 50.0f, (int)GAMEmanager.Mask_AI_potentialTargets);
+        Collider[] itemsFound = Physics.OverlapSphere(myTrans.position, 50.0f, GAMEmanager.Mask_AI_potentialTargets);
         if (itemsFound.Length > 0)
         {
             for (int i = 0; i < itemsFound.Length; i++)

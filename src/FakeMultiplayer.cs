@@ -93,7 +93,7 @@ public class FakeMultiplayer : MonoBehaviour {
 			{
 				menuMain.self.FakeMP_Searching.Show("Searching for battle");
 				
-				yield return new WaitForSeconds((float)Random.Range(1,6));
+				yield return new WaitForSeconds(Random.Range(1,6));
 				
 				menuMain.self.FakeMP_Searching.Hide("Battle Found");
 				

@@ -368,10 +368,10 @@ public class GameManager : MonoBehaviour
 					// Bonus is a share of kill coins, rounded up: with 7 kill coins, easy gives
 					// ceil(1.75) = 2 and normal gives ceil(3.5) = 4. Difficulty 0 leaves
 					// Coins_fromBonus unchanged.
-					Coins_fromBonus = Mathf.CeilToInt((float)Coins_fromKills * 0.25f);
+					Coins_fromBonus = Mathf.CeilToInt(Coins_fromKills * 0.25f);
 				break;
 				case 2:
-					Coins_fromBonus = Mathf.CeilToInt((float)Coins_fromKills * 0.5f);
+					Coins_fromBonus = Mathf.CeilToInt(Coins_fromKills * 0.5f);
 				break;
 			}
 

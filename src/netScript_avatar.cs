@@ -189,7 +189,7 @@ public class netScript_avatar : CharacterScript {
                 { 
 					// Weapon ids outside the holder's list are ignored but still stamped, so a bad
 					// id is not retried every frame.
-					if (CurrentWeaponID >= 0 && CurrentWeaponID < ((System.Collections.ICollection)WEAPmanager.Weapons).Count)
+					if (CurrentWeaponID >= 0 && CurrentWeaponID < WEAPmanager.Weapons.Length)
 					{
 						WEAPmanager.SelectWeapon(CurrentWeaponID);
 						currentWeapon = WEAPmanager.Weapons[CurrentWeaponID];

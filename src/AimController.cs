@@ -79,10 +79,10 @@ public class AimController : MonoBehaviour
             // Absolute mouse speed drives the pull, so with no mouse movement there is no assist.
             if (speed < 0) speed *= -1;
 
-            Quaternion Target1 = Quaternion.LookRotation(target.position - GlobalVals.CamTrans.position);
+            Quaternion targetRotation = Quaternion.LookRotation(target.position - GlobalVals.CamTrans.position);
             // For example, a combined mouse axis of 0.5 at 60 fps gives a slerp factor of about
             // 0.25 per frame.
-            GlobalVals.CamTrans.rotation = Quaternion.Slerp(GlobalVals.CamTrans.rotation, Target1, Time.deltaTime * speed* 30 );
+            GlobalVals.CamTrans.rotation = Quaternion.Slerp(GlobalVals.CamTrans.rotation, targetRotation, Time.deltaTime * speed* 30 );
         }
 
     }

@@ -220,10 +220,10 @@ public class GameManager : MonoBehaviour
 			{
 				if(ModeManager.currentGameMode.Combatants[i] != null)
 				{
-					GameObject tmp = Instantiate(ModeManager.currentGameMode.Combatants[i],Vector3.zero,Quaternion.identity) as GameObject;
+					GameObject combatant = Instantiate(ModeManager.currentGameMode.Combatants[i],Vector3.zero,Quaternion.identity) as GameObject;
 					// SelectionID remembers the Combatants slot so the winner's avatar can be
 					// rebuilt from it at game over.
-					tmp.GetComponent<CharacterScript>().SelectionID = i;
+					combatant.GetComponent<CharacterScript>().SelectionID = i;
 				}
 			}
 		}

@@ -41,11 +41,11 @@ public class GuiFade : MonoBehaviour {
 		var t = 0.0f;
 		// The color is captured after Delay, so an RGB change made during the delay is kept for
 		// the whole fade.
-		var tmp = img.color;
+		var startColor = img.color;
         while (t < Duration)
         {
             t += Time.deltaTime;
-			img.color = new Color(tmp.r, tmp.g, tmp.b, Curve.Evaluate(t / Duration));
+			img.color = new Color(startColor.r, startColor.g, startColor.b, Curve.Evaluate(t / Duration));
 			
 			yield return null;
 		}
@@ -61,11 +61,11 @@ public class GuiFade : MonoBehaviour {
 		yield return new WaitForSeconds(Delay);
 		var t = this.Duration;
 		
-		var tmp = img.color;
+		var startColor = img.color;
         while (t > 0.0f)
         {
             t -= Time.deltaTime;
-			img.color = new Color(tmp.r, tmp.g, tmp.b, Curve.Evaluate(t / Duration));
+			img.color = new Color(startColor.r, startColor.g, startColor.b, Curve.Evaluate(t / Duration));
 			yield return null;
 		}
 

@@ -117,7 +117,7 @@ public class WeaponScript : MonoBehaviour {
 			// Spread adds an independent random offset in [-_accuracy, _accuracy] to each axis of
 			// the owner's forward. customUpdate stops before it sets _accuracy for a remote owner,
 			// so it is zero and remote shots fly straight.
-			Vector3 Angle = myOwner.myTrans.forward + (new Vector3(Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy)));
+			Vector3 ShotDirection = myOwner.myTrans.forward + (new Vector3(Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy)));
 			
 			
 			if(Projectile)
@@ -125,7 +125,7 @@ public class WeaponScript : MonoBehaviour {
 				GameObject lastProj;
 				Projectile projScript;
 				
- 				lastProj = (GameObject)Instantiate(Projectile,myOwner.BulletOrigin.position,Quaternion.LookRotation(Angle));
+ 				lastProj = (GameObject)Instantiate(Projectile,myOwner.BulletOrigin.position,Quaternion.LookRotation(ShotDirection));
 				projScript = lastProj.GetComponent<Projectile>();
 				projScript.myOwner = myOwner; 
 				
@@ -136,7 +136,7 @@ public class WeaponScript : MonoBehaviour {
 			{
 				// The cosmetic copy of a remote player's shot: it only draws the tracer and impact
 				// and never deals damage, because the shooter's own client applies it.
-				Physics.Raycast(myOwner.BulletOrigin.position,Angle,out ShotHitInfo,ShotRange,potentialObjects);
+				Physics.Raycast(myOwner.BulletOrigin.position,ShotDirection,out ShotHitInfo,ShotRange,potentialObjects);
 				Collider ShotCollider = ShotHitInfo.collider;
 				
 				if(ShotCollider != null)
@@ -190,12 +190,12 @@ public class WeaponScript : MonoBehaviour {
 		{
 			// Player shots follow the camera, not the body, so hits land where the crosshair
 			// points.
-			Vector3 Angle = CamTrans.forward + new Vector3(Random.Range(-_accuracy, _accuracy), Random.Range(-_accuracy, _accuracy), Random.Range(-_accuracy, _accuracy));
+			Vector3 ShotDirection = CamTrans.forward + new Vector3(Random.Range(-_accuracy, _accuracy), Random.Range(-_accuracy, _accuracy), Random.Range(-_accuracy, _accuracy));
 
 			if (Projectile)
 			{
-				GameObject P = (GameObject) Instantiate(Projectile, CamTrans.position, Quaternion.LookRotation(Angle));
-				Projectile projScript = P.GetComponent<Projectile>();
+				GameObject lastProj = (GameObject) Instantiate(Projectile, CamTrans.position, Quaternion.LookRotation(ShotDirection));
+				Projectile projScript = lastProj.GetComponent<Projectile>();
 				projScript.myOwner = myOwner;
 				if (projScript.myCollider != null)
 				{
@@ -209,7 +209,7 @@ public class WeaponScript : MonoBehaviour {
 			}
 			else
 			{
-				Physics.Raycast(CamTrans.position, Angle, out ShotHitInfo, ShotRange, potentialObjects);
+				Physics.Raycast(CamTrans.position, ShotDirection, out ShotHitInfo, ShotRange, potentialObjects);
 				Collider ShotCollider = ShotHitInfo.collider;
 				Debug.Log(ShotCollider);
 				if (ShotCollider != null)
@@ -253,16 +253,16 @@ public class WeaponScript : MonoBehaviour {
 			// The bot's aim is the vector between the two bullet origins, not a normalised
 			// direction. Spread is added in world units, so the same _accuracy matters less
 			// against far targets.
-			Vector3 Angle = myOwner.currentTarget.BulletOrigin.position - myOwner.BulletOrigin.position + (new Vector3(Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy)));
+			Vector3 ShotDirection = myOwner.currentTarget.BulletOrigin.position - myOwner.BulletOrigin.position + (new Vector3(Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy),Random.Range(-_accuracy,_accuracy)));
 			
 			
 			if(Projectile)
 			{
-				GameObject P;
+				GameObject lastProj;
 				Projectile projScript;
 				
- 				P = (GameObject)Instantiate(Projectile,myOwner.BulletOrigin.position,Quaternion.LookRotation(Angle));
-				projScript = P.GetComponent<Projectile>();
+ 				lastProj = (GameObject)Instantiate(Projectile,myOwner.BulletOrigin.position,Quaternion.LookRotation(ShotDirection));
+				projScript = lastProj.GetComponent<Projectile>();
 				projScript.myOwner = myOwner; 
 				
 				if(projScript.myCollider != null)
@@ -272,7 +272,7 @@ public class WeaponScript : MonoBehaviour {
 			{
 				// Raycast normalises the direction, so the 0.5 scale has no effect on where the
 				// ray goes.
-				Physics.Raycast(myOwner.BulletOrigin.position,Angle * 0.5f,out ShotHitInfo,ShotRange,potentialObjects);
+				Physics.Raycast(myOwner.BulletOrigin.position,ShotDirection * 0.5f,out ShotHitInfo,ShotRange,potentialObjects);
 				Collider ShotCollider = ShotHitInfo.collider;
 				
 				if(ShotCollider != null)

@@ -124,7 +124,7 @@ public class AiScript : CharacterScript
                 AttackDelayRange *= 0.75f;
                 AttackDurationRange *= 1.5f;
                 break;
-            case 2:
+            case Diff.HEAVY:
                 AttackDelayRange *= 0.5f;
                 AttackDurationRange *= 2.0f;
                 break;

@@ -106,7 +106,7 @@ public class FakeMultiplayer : MonoBehaviour {
 				ModeManager.currentGameMode.Combatants[i] = i < seats ? menuMain.self.AllCombatants[Random.Range(0,menuMain.self.AllCombatants.Length)] : null;
 				ModeManager.currentGameMode.Difficulty = Diff.HEAVY;// crazy!!
 				ModeManager.currentGameMode.map = MapManager.self.AllMaps[Random.Range(0,MapManager.self.AllMaps.Length)];
-				DataManager.CurrentPlayerData.StartWeapon = 1; //single pistol!
+				DataManager.CurrentPlayerData.StartWeapon = (int)WeaponType.Pistol; //single pistol!
 				menuMain.self.menPage_CustomMatch.SetActive(true);
 				
 				yield return new WaitForSeconds(5.0f);

@@ -370,7 +370,7 @@ public class GameManager : MonoBehaviour
 					// Coins_fromBonus unchanged.
 					Coins_fromBonus = Mathf.CeilToInt(Coins_fromKills * 0.25f);
 				break;
-				case 2:
+				case Diff.HEAVY:
 					Coins_fromBonus = Mathf.CeilToInt(Coins_fromKills * 0.5f);
 				break;
 			}

@@ -15,7 +15,7 @@ public class GameMode
 	/// <summary>
 	/// Also drives the end-of-match coin bonus: 0 none, 1 +25%, 2 +50% of kill coins.
 	/// </summary>
-	public int Difficulty = 2; //0 = much easier; 1 = easy; 2 = normal;
+	public int Difficulty = Diff.HEAVY; //0 = much easier; 1 = easy; 2 = normal;
 	public string ConditionMessage = "Get 20 kills to win!";
 }
 public class ModeManager : MonoBehaviour 

@@ -3,5 +3,5 @@ public class PlayerData
 {
 	public int Coins;
 	public bool[] UnlockedMaps = new bool[] { true };
-	public int StartWeapon = 1;
+	public int StartWeapon = (int)WeaponType.Pistol;
 }

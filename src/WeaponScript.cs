@@ -343,7 +343,7 @@ public class WeaponScript : MonoBehaviour {
             {
                 switch (ModeManager.currentGameMode.Difficulty)
                 {
-                    case 0: //easy
+                    case Diff.LIGHT: //easy
                         // Example: with Accuracy 0.1 and bonus 3 on easy, 0.1*14 + (5-3)*0.5 =
                         // 2.4, a spread wider than the unit forward vector. Bonuses above 5
                         // tighten the spread.
@@ -355,7 +355,7 @@ public class WeaponScript : MonoBehaviour {
                         _accuracy = (Accuracy * 8f) + ((5 - myOwner.my_accuracyBonus) * .5f);
                         ShotRange = (int)(ShotRange * .75f);
                         break;
-                    case 2: //hard
+                    case Diff.HEAVY: //hard
                         _accuracy = (Accuracy * 2f) + ((5 - myOwner.my_accuracyBonus) * .5f);
                         break;
                 }

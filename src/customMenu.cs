@@ -50,7 +50,7 @@ public class customMenu : MonoBehaviour
 	{	
 		switch(ModeManager.currentGameMode.Difficulty)
 		{
-			case 0:
+			case Diff.LIGHT:
 				// Goal score is set from difficulty as the menu closes: 0 gives 15 kills, 1 gives
 				// 20, 2 gives 25, and the win message is rebuilt to match.
 				ModeManager.currentGameMode.GoalScore = 15;
@@ -58,7 +58,7 @@ public class customMenu : MonoBehaviour
 			case 1:
 				ModeManager.currentGameMode.GoalScore = 20;
 				break;
-    		case 2:
+    		case Diff.HEAVY:
 				ModeManager.currentGameMode.GoalScore = 25;
 				break;
 		}
@@ -73,13 +73,13 @@ public class customMenu : MonoBehaviour
 		DataManager.self.Save();
 		switch(d)
 		{
-			case 0:
+			case Diff.LIGHT:
 				coinMultiplier.text = "no bonus";
 			break;
 			case 1:
 				coinMultiplier.text = "x25%";
 				break;
-			case 2:
+			case Diff.HEAVY:
 				coinMultiplier.text = "x50%";
 				break;
 		}
